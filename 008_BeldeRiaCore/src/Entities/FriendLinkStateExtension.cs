@@ -1,0 +1,65 @@
+using System;
+using System.Linq;
+using System.Text;
+
+namespace BeldeRia.Core.Entities
+{
+    public static class FriendLinkStateExtension
+    {
+        public static bool Test(this FriendLinkState state, FriendLinkState testState)
+        {
+            if ((state & testState) == state)
+            {
+                return true;
+            }
+            return false;
+        }
+
+        public static string CreateSqlServerWhere(this FriendLinkState state, string innerWhere)
+        {
+            if (state.Test(FriendLinkState.None))
+            {
+                return innerWhere;
+            }
+
+            StringBuilder where = new StringBuilder(innerWhere);
+
+            if (Test(state, FriendLinkState.Image))
+            {
+                where.Append(" and [isimage]=1");
+            }
+
+            if (Test(state, FriendLinkState.Index))
+            {
+                where.Append(" and [isindex]=1");
+            }
+
+            if (Test(state, FriendLinkState.Show))
+            {
+                where.Append(" and [isshow]=1");
+            }
+
+            if (Test(state, FriendLinkState.NoImage))
+            {
+                where.Append(" and [isimage]=0");
+            }
+
+            if (Test(state, FriendLinkState.NoIndex))
+            {
+                where.Append(" and [isindex]=0");
+            }
+
+            if (Test(state, FriendLinkState.NoShow))
+            {
+                where.Append(" and [isshow]=0");
+            }
+
+            return where.ToString();
+        }
+
+        public static string CreateSqlServerWhere(this FriendLinkState state)
+        {
+            return CreateSqlServerWhere(state, string.Empty);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace BeldeRia.Core.Mvc
+{
+    public enum FeedType
+    {
+        Rss,
+        Atom
+    }
+}
