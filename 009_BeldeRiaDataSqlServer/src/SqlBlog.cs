@@ -76,7 +76,7 @@ namespace BeldeRia.Data.SqlServer
         public void Insert(IDbProvider provider, lb_blog blog)
         {
             IDataParameter[] paramArray = null;
-            string sql = SqlHelper.Instance.CreateInsertSql<lb_blog>(blog, out paramArray);
+            string sql = SqlHelper.Instance.CreateInsertSql(blog, out paramArray);
 
             SqlHelper.Instance.ExecuteNonQuery(provider, sql, paramArray);
         }
@@ -84,7 +84,7 @@ namespace BeldeRia.Data.SqlServer
         public void Update(IDbProvider provider, lb_blog blog)
         {
             IDataParameter[] paramArray = null;
-            string sql = SqlHelper.Instance.CreateUpdateSql<lb_blog>(blog, out paramArray);
+            string sql = SqlHelper.Instance.CreateUpdateSql(blog, out paramArray);
 
             SqlHelper.Instance.ExecuteNonQuery(provider, sql, paramArray);
         }
@@ -133,7 +133,7 @@ namespace BeldeRia.Data.SqlServer
          {
              // 使用 URL 字段为参数
              string sql = "select * from [lb_blog] where [url]=@url";
-             IDataParameter param = SqlHelper.Instance.CreateParameter("@url", DataType.NVarChar, 500, url);
+             IDataParameter param = SqlHelper.Instance.CreateParameter("@url", DataType.VarChar, 500, url);
 
              using (IDataReader reader = SqlHelper.Instance.ExecuteDataReader(provider, sql, param)) {
                  return SqlHelper.Instance.ConvertToEntity<lb_blog>(reader);

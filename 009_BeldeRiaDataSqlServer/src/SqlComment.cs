@@ -92,22 +92,22 @@ namespace BeldeRia.Data.SqlServer
 		{
 			StringBuilder sb = new StringBuilder(innerWhere);
 
-			if ((CommentState.CommentState_Display & state) == CommentState.CommentState_Display)
+			if ((CommentState.Show & state) == CommentState.Show)
 			{
 				sb.Append(" and [isshow]=1");
 			}
 
-			if ((CommentState.CommentState_UnDisplay & state) == CommentState.CommentState_UnDisplay)
+			if ((CommentState.NotShow & state) == CommentState.NotShow)
 			{
 				sb.Append(" and [isshow]=0");
 			}
 
-			if ((CommentState.CommentState_Mailed & state) == CommentState.CommentState_Mailed)
+			if ((CommentState.NotMailNew & state) == CommentState.NotMailNew)
 			{
 				sb.Append(" and [ismailnew]=0");
 			}
 
-			if ((CommentState.CommentState_UnMail & state) == CommentState.CommentState_UnMail)
+			if ((CommentState.MailNew & state) == CommentState.MailNew)
 			{
 				sb.Append(" and [ismailnew]=1");
 			}

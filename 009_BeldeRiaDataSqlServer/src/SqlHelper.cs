@@ -426,18 +426,16 @@ namespace BeldeRia.Data.SqlServer
                 case DataType.Float: { newType = SqlDbType.Float; break; }
                 // Double and Float both map to the same SQL Server type.
                 case DataType.Double: { newType = SqlDbType.Float; break; }
-                case DataType.Guid: { newType = SqlDbType.UniqueIdentifier; break; }
+                case DataType.GUID: { newType = SqlDbType.UniqueIdentifier; break; }
                 case DataType.Image: { newType = SqlDbType.Image; break; }
-                case DataType.Int: { newType = SqlDbType.TinyInt; break; }
+                case DataType.Int4: { newType = SqlDbType.TinyInt; break; }
                 case DataType.Int32: { newType = SqlDbType.Int; break; }
                 case DataType.Int16: { newType = SqlDbType.TinyInt; break; }
                 case DataType.Int64: { newType = SqlDbType.BigInt; break; }
-                case DataType.SByte: { newType = SqlDbType.TinyInt; break; }
-                case DataType.NText: { newType = SqlDbType.NText; break; }
-                case DataType.Real: { newType = SqlDbType.TinyInt; break; }
-                case DataType.Time: { newType = SqlDbType.Int; break; }
-                case DataType.UInt: { newType = SqlDbType.TinyInt; break; }
-                case DataType.UInt16: { newType = SqlDbType.TinyInt; break; }
+                case DataType.Int8: { newType = SqlDbType.TinyInt; break; }
+                case DataType.Text: { newType = SqlDbType.NText; break; }
+                case DataType.UnsignedInt32: { newType = SqlDbType.TinyInt; break; }
+                case DataType.UnsignedInt16: { newType = SqlDbType.TinyInt; break; }
                 case DataType.VarChar: { newType = SqlDbType.NVarChar; break; }
             }
             return newType;

@@ -11,7 +11,7 @@ namespace BeldeRia.Data.SqlServer
         public void Inser(IDbProvider provider, lb_state state)
         {
             IDataParameter[] paramArray = null;
-            string sql = SqlHelper.Instance.CreateInsertSql<lb_state>(state, out paramArray);
+            string sql = SqlHelper.Instance.CreateInsertSql(state, out paramArray);
 
             SqlHelper.Instance.ExecuteNonQuery(provider, sql, paramArray);
         }
@@ -19,7 +19,7 @@ namespace BeldeRia.Data.SqlServer
         public void Update(IDbProvider provider, lb_state state)
         {
             IDataParameter[] paramArray = null;
-            string sql = SqlHelper.Instance.CreateUpdateSql<lb_state>(state, out paramArray);
+            string sql = SqlHelper.Instance.CreateUpdateSql(state, out paramArray);
 
             SqlHelper.Instance.ExecuteNonQuery(provider, sql, paramArray);
         }

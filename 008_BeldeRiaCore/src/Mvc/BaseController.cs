@@ -4,6 +4,7 @@ using System.Web.Mvc;
 
 using log4net;
 using log4net.Config;
+using ILog = log4net.ILog;
 
 using BeldeRia.Core.Cache;
 using BeldeRia.Core.Data;

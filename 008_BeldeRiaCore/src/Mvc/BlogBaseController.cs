@@ -7,8 +7,6 @@ using System.Web.Mvc;
 using System.Web.Routing;
 
 using BeldeRia.Core.Data;
-using BeldeRia.Core.Membership;
-using BeldeRia.Core.Security;
 using BeldeRia.Core.Service;
 using BeldeRia.Core.Utils;
 using BeldeRia.Core.Entities;

@@ -12,7 +12,6 @@ using System.Xml.Serialization;
 
 using BeldeRia.Core.Utils;
 using BeldeRia.Core.Service;
-using BeldeRia.Core.Security;
 using BeldeRia.Core.Entities;
 using BeldeRia.Core.Data;
 using BeldeRia.Core.Cache;

@@ -34,7 +34,7 @@ namespace BeldeRia.Core.Mvc
             string fileText = helper.Content(@"/skins/" + Config.Get(Provider).skinpath + Path);
             fileText = context.HttpContext.Server.MapPath(fileText);
 
-            if (!File.Exists(fileText))
+            if (!System.IO.File.Exists(fileText))
             {
                 // A missing file raises FileNotFoundException carrying only the relative Path, not
                 // the mapped disk path.

@@ -4,7 +4,6 @@ using System.Linq;
 using BeldeRia.Core.Entities;
 using BeldeRia.Core.Data;
 using BeldeRia.Core.Utils;
-using BeldeRia.Core.Utils.Guard;
 using BeldeRia.Core.Cache;
 
 namespace BeldeRia.Core.Service {

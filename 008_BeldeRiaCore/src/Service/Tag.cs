@@ -4,7 +4,7 @@ using System.Linq;
 
 using BeldeRia.Core.Data;
 using BeldeRia.Core.Entities;
-using BeldeRia.Core.Data.ProviderManager;
+using static BeldeRia.Core.Data.ProviderManager;
 using BeldeRia.Core.Service;
 using BeldeRia.Core.Utils;
 

@@ -4,6 +4,7 @@ using System.IdentityModel;
 
 using log4net;
 using log4net.Config;
+using ILog = log4net.ILog;
 
 using BeldeRia.Core.Data;
 using BeldeRia.Core.Entities;

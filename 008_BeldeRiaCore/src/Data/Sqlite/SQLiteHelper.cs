@@ -410,7 +410,7 @@ namespace BeldeRia.Core.Data.Sqlite
             if (reader.Read())
             {
                 entity = new TEntity();
-                FastTypeInfo info = this.GetInfo(typeof(TEntity));
+                TableInfo info = this.GetInfo(typeof(TEntity));
                 foreach (FastPropertyInfo property in info.Properties)
                 {
                     // Only properties carrying ColumnAttribute are filled, and each needs a reader
@@ -441,7 +441,7 @@ namespace BeldeRia.Core.Data.Sqlite
             while (reader.Read())
             {
                 TEntity entity = new TEntity();
-                FastTypeInfo info = this.GetInfo(typeof(TEntity));
+                TableInfo info = this.GetInfo(typeof(TEntity));
                 foreach (FastPropertyInfo property in info.Properties)
                 {
                     if (property.Property.GetCustomAttributes(typeof(ColumnAttribute), false).Length <= 0) continue;
@@ -494,7 +494,7 @@ namespace BeldeRia.Core.Data.Sqlite
                 for (int i = 0; i < reader.FieldCount; i++)
                 {
                     string name = reader.GetName(i);
-                    FastTypeInfo info = this.GetInfo(entity.GetType());
+                    TableInfo info = this.GetInfo(entity.GetType());
                     foreach (FastPropertyInfo property in info.Properties)
                     {
                         // Matching is an exact, case-sensitive string comparison of prefix plus
@@ -530,7 +530,7 @@ namespace BeldeRia.Core.Data.Sqlite
                 for (int i = 0; i < reader.FieldCount; i++)
                 {
                     string name = reader.GetName(i);
-                    FastTypeInfo info = this.GetInfo(entity.GetType());
+                    TableInfo info = this.GetInfo(entity.GetType());
                     foreach (FastPropertyInfo property in info.Properties)
                     {
                         if (prefix + property.Property.Name != name) continue;

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using BeldeRia.Core.Utils;
 using System.Data.SQLite;
-using BeldeRia.Core.Utils.Guard;
 
 namespace BeldeRia.Core.Data.Sqlite {
 	/// <summary>
@@ -99,7 +98,7 @@ namespace BeldeRia.Core.Data.Sqlite {
 		/// 关闭连接
 		/// </summary>
 		public void Close() {
-			if (connection != null) {
+			if (connection != null && connection.State == ConnectionState.Open) {
 				try {
 					transaction.Commit();
 				} catch {

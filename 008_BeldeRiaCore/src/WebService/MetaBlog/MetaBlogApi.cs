@@ -11,6 +11,7 @@ using CookComputing.XmlRpc;
 using MetaWeblog = CookComputing.MetaWeblog;
 
 namespace BeldeRia.Core.WebService.MetaBlog {
+    using Entities = BeldeRia.Core.Entities;
     public class MetaBlogApi : XmlRpcService, IMetaWeblog, IBlogger {
 
         #region 方法

@@ -14,6 +14,7 @@ using BeldeRia.Core.Mvc;
 namespace BeldeRia.Core.WebService.MetaBlog
 {
     using System.Web.Mvc;
+    using Category = BeldeRia.Core.Service.Category;
     using System.Web.Routing;
     public class MetaBlogApiOffice2k7 : CookComputing.XmlRpc.XmlRpcService, IMetaWeblogOffice2k7, IBlogger
     {
@@ -294,7 +295,7 @@ namespace BeldeRia.Core.WebService.MetaBlog
                             intro = fileUpload.PostName,
                             path = fileUpload.SavePath,
                             time = DateTime.Now,
-                            type = fileUpload.Type
+                            type = fileUpload.ExtName
                         };
                         BeldeRia.Core.Service.File.Insert(provider, model);
                         lb_file model1 = BeldeRia.Core.Service.File.Get(provider, 1, 1)[0];
