@@ -25,11 +25,17 @@ namespace BeldeRia.Core.Install
                 BeldeRia.Core.Cache.ObjectCache.Remove(_step);
                 BeldeRia.Core.Cache.ObjectCache.Insert(_step, obj);
             }
+            // 写入web.config会重启程序并清空缓存, 步骤同时保存在Cookie中
+            response.Cookies.Add(new HttpCookie(_step, num.ToString()));
         }
 
         public static int GetSetup(this HttpRequest request)
         {
             object obj = BeldeRia.Core.Cache.ObjectCache.Get(_step);
+            if (obj == null && request.Cookies[_step] != null)
+            {
+                obj = request.Cookies[_step].Value;
+            }
             int setup;
             if (obj == null)
             {
@@ -55,11 +61,15 @@ namespace BeldeRia.Core.Install
 
         public static void SaveRoute(InstallConfig config)
         {
-            var webConfig = System.Web.Configuration.WebConfigurationManager.OpenWebConfiguration(HttpContext.Current.Request.ApplicationPath);
-            BeldeRia.Core.Configuretion.Route.RouteConfigurationSection section = webConfig.Sections["routeConfiguration"] as BeldeRia.Core.Configuretion.Route.RouteConfigurationSection;
-            section.Extend = config.ExtendName;
-            section.Short.Enable = config.EnableShortRouting;
-            webConfig.Save();
+            // Mono 的 Configuration.Save 会丢失配置节, 直接修改 routeConfiguration 的配置文件 ~/config/route.config
+            string path = BeldeRia.Core.Utils.Fetch.MapPath("~/config/route.config");
+            var document = new System.Xml.XmlDocument();
+            document.Load(path);
+            var section = document.DocumentElement;
+            section.SetAttribute("extend", config.ExtendName ?? string.Empty);
+            var shortElement = section["short"] ?? (System.Xml.XmlElement)section.PrependChild(document.CreateElement("short"));
+            shortElement.SetAttribute("enable", config.EnableShortRouting ? "true" : "false");
+            document.Save(path);
         }
     }
 }

@@ -11,7 +11,6 @@ using System.IO;
 using System.Web.Script.Serialization;
 using BeldeRia.Core.Data.Sqlite;
 using BeldeRia.Core.Entities;
-using BeldeRia.Core.DataFactory;
 using System.Text;
 using BeldeRia.Core.Runtime;
 

@@ -14,7 +14,7 @@ namespace BeldeRia.Core.Configuretion.Route
         }
 
         /// <summary>
-        /// 默认值, 未设置时参数可省略
+        /// 默认值, 未设置时该参数必须出现在URL中
         /// </summary>
         [ConfigurationProperty("value", IsRequired = false, DefaultValue = null)]
         public string Value

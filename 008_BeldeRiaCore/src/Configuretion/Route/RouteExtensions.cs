@@ -55,7 +55,8 @@ namespace BeldeRia.Core.Configuretion.Route
             }
             foreach (Parameter parameter in item.Parameters)
             {
-                route.Defaults[parameter.Name] = parameter.Value ?? (object)UrlParameter.Optional;
+                if (parameter.Value != null)
+                    route.Defaults[parameter.Name] = parameter.Value;
                 foreach (string alias in parameter.Alias.Split(','))
                 {
                     if (alias.Trim().Length > 0)

@@ -1,0 +1,1 @@
+<%@ Application Inherits="BeldeRia.Web.Global" Language="C#" %>
