@@ -70,6 +70,8 @@ namespace BeldeRia.Core.Install
             var shortElement = section["short"] ?? (System.Xml.XmlElement)section.PrependChild(document.CreateElement("short"));
             shortElement.SetAttribute("enable", config.EnableShortRouting ? "true" : "false");
             document.Save(path);
+            // IIS 在配置文件改变时重新启动程序; Mono 不监视 configSource 文件, 重新启动以按新配置注册路由
+            HttpRuntime.UnloadAppDomain();
         }
     }
 }
