@@ -35,6 +35,9 @@ namespace BeldeRia.Tests.Http
         readonly HttpClient client;
         public readonly string Base;
 
+        /// <summary>The URL extension the site was installed with.</summary>
+        public string Extend = string.Empty;
+
         public Browser(string baseUrl)
         {
             Base = baseUrl;
@@ -88,7 +91,7 @@ namespace BeldeRia.Tests.Http
         /// </summary>
         public string Captcha(string answer = "abc12")
         {
-            Page image = Get("/blog/code");
+            Page image = Get("/blog/code" + Extend);
             if (image.Status != 200 || Cookie("belderiaCheckCode") == null)
                 throw new InvalidOperationException("blog/code gave no captcha");
             cookies.Add(new Uri(Base), new Cookie("belderiaCheckCode", Text.ToMD5(answer)));
@@ -111,7 +114,7 @@ namespace BeldeRia.Tests.Http
         public Page LogIn(string name, string password)
         {
             string code = Captcha();
-            return Post("/user/checklogin", "username", name, "password", password, "code", code, "savetime", "0");
+            return Post("/user/checklogin" + Extend, "username", name, "password", password, "code", code, "savetime", "0");
         }
     }
 }

@@ -13,6 +13,7 @@ namespace BeldeRia.Tests.Http
         public readonly string RunDir;
         public readonly string Base;
         readonly int port;
+        string extend = string.Empty;
 
         public Site(string name, int port)
         {
@@ -47,13 +48,14 @@ namespace BeldeRia.Tests.Http
 
         public Browser NewBrowser()
         {
-            return new Browser(Base);
+            return new Browser(Base) { Extend = extend };
         }
 
         /// <summary>Runs the install wizard as a user would; returns the messages of step 4.</summary>
         public string Install(bool update = false, string extend = "", bool shortRoutes = false)
         {
             Browser browser = NewBrowser();
+            this.extend = extend;
             Page page = browser.Get("/");
             page = browser.PostBack(page, "ctl00$installContent$step1_submit", "x");
             foreach (string path in new[] { "~/", "~/App_Data", "~/config/route.config", "~/web.config", "~/default.aspx", "~/install" })
