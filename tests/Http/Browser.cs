@@ -85,6 +85,11 @@ namespace BeldeRia.Tests.Http
             return cookie == null ? null : cookie.Value;
         }
 
+        public Cookie UserCookie()
+        {
+            return cookies.GetCookies(new Uri(Base))["belderiaBeldeRiaUserCookie"];
+        }
+
         /// <summary>
         /// Loads the captcha of blog/code, then answers it. A test cannot read the image, so it puts the
         /// hash of its own answer in the captcha cookie, as the browser would hold the one the image shows.

@@ -109,7 +109,7 @@ namespace BeldeRia.Core.Mvc
 
                 ObjectCache.RegexRemove(".*blog.*");
                 ObjectCache.RegexRemove(".*track.*");
-                response.Write(CreateResponse(msgBox3.Count, msgBox3, url));
+                response.Write(CreateResponse(0, msgBox3, url));
             }
             else
             {

@@ -5,7 +5,7 @@
     <% foreach (lb_category category in (IList<lb_category>)ViewData["postcategories"]) { %>
     <option value="<%= category.id %>"<%= category.id == blog.categoryid ? " selected=\"selected\"" : "" %>><%= Html.Encode(category.name) %></option>
     <% } %></select></p>
-<p><label>别名</label> <input type="text" name="url" value="<%= Html.Encode(blog.url) %>" /> (字母, 数字, -和_)</p>
+<p><label>别名</label> <input type="text" name="url" value="<%= Html.Encode(blog.url) %>" onchange="belderiaCheckUrl(this, '<%= Url.Action("blogurlisexist", "blog") %>', '<%= Html.Encode(blog.url) %>')" /> (字母, 数字, -和_) <span id="urlcheck"></span></p>
 <p><label>简介</label><br /><textarea name="intro" rows="4" cols="80"><%= Html.Encode(blog.intro) %></textarea></p>
 <p><label>正文</label><br /><textarea name="content" rows="16" cols="80"><%= Html.Encode(blog.content) %></textarea></p>
 <p><label>标签</label> <input type="text" name="tags" value="<%= Html.Encode(blog.tags) %>" /> (以,分隔)</p>

@@ -12,3 +12,12 @@ window.addEventListener("load", function () {
     var tags = document.getElementById("subtags");
     if (tags) belderiaLoad(tags);
 });
+function belderiaCheckUrl(input, action, current) {
+    var span = document.getElementById("urlcheck");
+    if (input.value == "" || input.value == current) { span.innerHTML = ""; return; }
+    var xhr = new XMLHttpRequest();
+    xhr.open("POST", action);
+    xhr.setRequestHeader("Content-Type", "application/x-www-form-urlencoded");
+    xhr.onload = function () { span.innerHTML = JSON.parse(xhr.responseText).isexist ? "该别名已经存在" : "可以使用"; };
+    xhr.send("url=" + encodeURIComponent(input.value));
+}
