@@ -89,6 +89,9 @@ namespace BeldeRia.Core.Entities
 			posttime = DateTime.Now; //发布时间
 			postuser = string.Empty; //发布用户
 			tags = string.Empty; //TAG标签
+			keywords = string.Empty; //关键字
+			description = string.Empty; //描述
+			url = string.Empty; //别名
 			title = string.Empty; //文章标题
 			tracknum = 0; //引用次数
             // A new post's source defaults to the fixed label "本站原创" with no link.

@@ -285,7 +285,7 @@ namespace BeldeRia.Core.WebService.MetaBlog
 
                         PostFile postFile = new PostFile(file.name, file.type, file.bits);
                         BeldeRia.Core.Mvc.FileUpload fileUpload = new BeldeRia.Core.Mvc.FileUpload();
-                        fileUpload.MaxLength = authority.UploadSize * 1024;
+                        fileUpload.MaxLength = authority.UploadSize;
                         fileUpload.UploadPath = BeldeRia.Core.Service.Config.Get(provider).uploadpath;
                         fileUpload.Save(postFile);
                         var model = new lb_file()

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" Class="BeldeRia.Core.WebService.MetaBlog.MetaBlogApiOffice2k7" %>
