@@ -80,17 +80,29 @@ namespace BeldeRia.Tests.Http
             foreach (string query in queries.Split('|'))
             {
                 // as the page's script does: a reply that is not JSON (the restart after web.config is written) is asked again
-                Page reply = browser.Get("/install/step4.aspx?q=" + query);
+                Page reply = Step4(browser, query);
                 for (int retry = 0; retry < 5 && !reply.Text.StartsWith("{"); retry++)
                 {
                     Thread.Sleep(1000);
-                    reply = browser.Get("/install/step4.aspx?q=" + query);
+                    reply = Step4(browser, query);
                 }
                 messages += query + ": " + reply.Text + "\n";
                 if (!reply.Text.Contains("\"Result\":true"))
                     break;
             }
             return messages;
+        }
+
+        static Page Step4(Browser browser, string query)
+        {
+            try
+            {
+                return browser.Get("/install/step4.aspx?q=" + query);
+            }
+            catch (AggregateException)
+            {
+                return new Page { Text = string.Empty };
+            }
         }
 
         public void Dispose()

@@ -193,6 +193,9 @@ namespace BeldeRia.Core.Utils
 
         public static string MapPath(string vPath)
         {
+            // WCF 服务的操作线程没有 HttpContext
+            if (HttpContext.Current == null)
+                return Path.Combine(HttpRuntime.AppDomainAppPath, vPath.TrimStart('~', '/'));
             return HttpContext.Current.Server.MapPath(vPath);
         }
 
