@@ -47,7 +47,10 @@ namespace BeldeRia.Tests.Http
                 Page page = browser.Post("/user/checklogin", "username", "keeper", "password", "pw1234", "code", browser.Captcha(), "savetime", savetime.ToString());
                 Assert.Equal("登陆成功", page.Message);
                 DateTime expire = browser.UserCookie().Expires;
-                Assert.InRange(expire, savetime == 0 ? expire : expires[savetime].AddDays(-1), savetime == 0 ? DateTime.MinValue : expires[savetime].AddDays(1));
+                if (savetime == 0)
+                    Assert.Equal(DateTime.MinValue, expire);
+                else
+                    Assert.InRange(expire, expires[savetime].AddDays(-1), expires[savetime].AddDays(1));
             }
             Assert.Equal("退出系统", browser.Get("/user/logout").Message);
             Assert.Equal("用户未登陆", browser.Get("/user/edit").Message);
