@@ -1,8 +1,11 @@
 using System;
 using System.Linq;
 using System.Net.Http;
+using System.ServiceModel;
 using System.Text;
 using System.Xml.Linq;
+using BeldeRia.Core.Entities;
+using BeldeRia.WcfService;
 using Xunit;
 
 namespace BeldeRia.Tests.Http
@@ -47,6 +50,39 @@ namespace BeldeRia.Tests.Http
             Assert.Equal("admin", XDocument.Parse(fromCookie.Text).Root.Element(ns + "Name").Value);
             Page posted = browser.Post("/webservice/Membership.asmx/GetUser", "username", "admin", "password", "admin123");
             Assert.Equal("1", XDocument.Parse(posted.Text).Root.Element(ns + "ID").Value);
+        }
+
+        [Fact]
+        public void BlogServiceReadsAndWritesWithALoginToken()
+        {
+            var factory = new ChannelFactory<IBlogService>(new BasicHttpBinding { MaxReceivedMessageSize = 4194304 },
+                new EndpointAddress(site.Site.Base + "/service/BlogService.svc"));
+            IBlogService service = factory.CreateChannel();
+            Assert.Equal("BeldeRia", service.GetConfig().title);
+            Assert.Equal(3, service.GetCategories().Count);
+            Assert.NotNull(service.GetState());
+            Assert.Throws<FaultException>(() => service.Login("admin", "wrong"));
+            string token = service.Login("admin", "admin123");
+            Assert.Equal("admin", service.GetCurrentUser(token).name);
+
+            int count = service.CountBlog(null, BlogState.Show);
+            var blog = new lb_blog { title = "服务日志", intro = "简介", content = "服务正文", categoryid = 1 };
+            Assert.Throws<FaultException>(() => service.AddBlog("bad", blog));
+            service.AddBlog(token, blog);
+            Assert.Equal(count + 1, service.CountBlog(null, BlogState.Show));
+            int id = service.GetBlogList(null, 1, BlogState.Show).Single(b => b.title == "服务日志").id;
+            Assert.Equal("服务正文", service.GetBlog(id).content);
+
+            service.AddComment(token, new lb_comment { blogid = id, content = "服务评论" });
+            int comment = service.GetTopCommentList(10).Single(c => c.content == "服务评论").id;
+            Assert.Throws<FaultException>(() => service.DeleteComment("bad", comment));
+            service.DeleteComment(token, comment);
+            Assert.DoesNotContain(service.GetTopCommentList(10), c => c.id == comment);
+            Assert.Throws<FaultException>(() => service.DeleteBlog("bad", id));
+            service.DeleteBlog(token, id);
+            Assert.Null(service.GetBlog(id));
+            Assert.Equal(count, service.CountBlog(null, BlogState.Show));
+            factory.Close();
         }
     }
 }

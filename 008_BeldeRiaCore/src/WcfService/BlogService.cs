@@ -81,7 +81,7 @@ namespace BeldeRia.Core.WcfService
 
         public Pair<lb_blog, lb_blog> GetAboutBlog(int id)
         {
-            return Blog.GetAbout(this.Provider, id);
+            return Call(() => Blog.GetAbout(this.Provider, id));
         }
 
         public int[] GetBlogWriteDays(int year, int month)
@@ -253,7 +253,7 @@ namespace BeldeRia.Core.WcfService
         #endregion
 
         /// <summary>
-        /// 执行一个操作后关闭数据库连接. Mono 的 WCF 会在同一实例的下一个操作进行时才释放上一个操作,
+        /// 执行一个操作后关闭数据库连接. Mono 的 WCF 不会在回复后及时释放每次调用的实例,
         /// 所以连接由每个操作自己关闭, 宿主的释放不再做任何事.
         /// </summary>
         private T Call<T>(Func<T> operation)

@@ -29,6 +29,7 @@ namespace BeldeRia.Core.Data.Sqlite {
 					var con = new SQLiteConnectionStringBuilder();
 					con.DataSource = Fetch.MapPath(WebConfig.BlogDbSetting);
 					con.Pooling = true;
+					con.Enlist = false; //事务由本类管理, 不加入宿主线程上的环境事务
 					connectionString = con.ConnectionString;
 				}
 				return connectionString;
