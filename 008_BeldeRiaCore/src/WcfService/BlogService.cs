@@ -16,7 +16,7 @@ namespace BeldeRia.Core.WcfService
     /// 博客WCF服务: 读取博文, 评论, 归档与配置; 凭登录令牌发表和删除博文与评论.
     /// </summary>
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall)]
-    public class BlogService : BaseService, IBlogService, IDisposable
+    public class BlogService : BaseService, IBlogService
     {
         #region 获取博文
 
@@ -254,7 +254,7 @@ namespace BeldeRia.Core.WcfService
 
         /// <summary>
         /// 执行一个操作后关闭数据库连接. Mono 的 WCF 不会在回复后及时释放每次调用的实例,
-        /// 所以连接由每个操作自己关闭, 宿主的释放不再做任何事.
+        /// 所以连接由每个操作自己关闭.
         /// </summary>
         private T Call<T>(Func<T> operation)
         {
@@ -271,10 +271,6 @@ namespace BeldeRia.Core.WcfService
         private void Call(Action operation)
         {
             Call<object>(() => { operation(); return null; });
-        }
-
-        void IDisposable.Dispose()
-        {
         }
 
         /// <summary>
