@@ -23,7 +23,7 @@ namespace BeldeRia.Tests.Http
         /// <summary>Writes a post as the admin and returns its id.</summary>
         public int Write(string title, string url, params string[] more)
         {
-            var fields = new System.Collections.Generic.List<string> { "title", title, "intro", "简介", "content", "正文", "tags", "t1,t2",
+            var fields = new System.Collections.Generic.List<string> { "title", title, "intro", "简介", "content", "<p>正文 <b>HTML</b></p>", "tags", "t1,t2",
                 "come", "原创", "comeurl", Site.Base, "category", "1", "url", url, "keywords", "关键字", "description", "描述" };
             fields.AddRange(more);
             Page page = Admin.Post("/blog/post", fields.ToArray());

@@ -26,6 +26,7 @@ namespace BeldeRia.Tests.Http
             Assert.Contains("草稿日志", site.Admin.Get("/blog/draft").Text);
             Assert.Equal("您无权查看该日志", site.Site.NewBrowser().Get("/blog/urlview/draft-post").Message);
             Page post = site.Site.NewBrowser().Get("/blog/view/" + id);
+            Assert.Contains("<div class=\"content\"><p>正文 <b>HTML</b></p></div>", post.Text);
             Assert.Contains("该日志已禁止评论", post.Text);
             Assert.Contains("href=\"/blog/tag/flag\"", post.Text);
             Assert.Equal("{\"isexist\":true}", site.Admin.Post("/blog/blogurlisexist", "url", "pinned-post").Text);

@@ -42,17 +42,20 @@ namespace BeldeRia.Tests.Http
             int id = site.Write("可评论", "commented");
             int locked = site.Write("锁定", "locked", "islock", "true");
             Browser guest = site.Site.NewBrowser();
-            Assert.Equal("提交评论成功.", guest.Post("/blog/commentpost/" + id, "username", "路人甲", "code", guest.Captcha(), "content", "说 badword 了").Message);
+            Assert.Equal("提交评论成功.", guest.Post("/blog/commentpost/" + id, "username", "路人甲", "code", guest.Captcha(), "content", "说 badword 了 <i>斜体</i>").Message);
             Assert.Equal("验证码错误", guest.Post("/blog/commentpost/" + id, "username", "路人甲", "code", "wrong", "content", "x").Message);
             Assert.Equal("无法评论该日志", guest.Post("/blog/commentpost/" + locked, "username", "路人甲", "code", guest.Captcha(), "content", "x").Message);
             Assert.Equal("您无权使用该用户名.", guest.Post("/blog/commentpost/" + id, "username", "admin", "code", guest.Captcha(), "content", "x").Message);
             Browser user = site.Register("commenter", "pw1234");
             Assert.Equal("提交评论成功.", user.Post("/blog/commentpost/" + id, "username", "commenter", "code", user.Captcha(), "content", "用户评论").Message);
+            Assert.Equal("提交评论成功.", site.Admin.Post("/blog/commentpost/" + id, "username", "admin", "code", site.Admin.Captcha(), "content", "<b>管理员</b>", "html", "true").Message);
 
             Page post = site.Admin.Get("/blog/view/" + id);
-            Assert.Contains("说 * 了", post.Text);
+            Assert.Contains("<div>说 * 了 &lt;i&gt;斜体&lt;/i&gt;</div>", post.Text);
+            Assert.Contains("路人甲: 说 * 了 &lt;i&gt;斜体&lt;/i&gt;</a>", post.Text);
             Assert.Contains("用户评论", post.Text);
-            Assert.Contains("评论 2", post.Text);
+            Assert.Contains("<div><b>管理员</b></div>", post.Text);
+            Assert.Contains("评论 3", post.Text);
             string comment = Regex.Match(post.Text, "/blog/commentdelete/(\\d+)").Groups[1].Value;
             Assert.Equal("您无权进行该操作", user.Get("/blog/commentdelete/" + comment).Message);
             Assert.Equal("删除评论成功.", site.Admin.Get("/blog/commentdelete/" + comment).Message);

@@ -62,11 +62,12 @@ namespace BeldeRia.Tests.Http
             Browser browser = site.Register("editor", "pw1234");
             Assert.Contains("<h2>修改资料 - editor</h2>", browser.Get("/user/edit").Text);
             Page page = browser.Post("/user/editpost", "oldpassword", "pw1234", "password", "pw5678", "confirmpassword", "pw5678",
-                "nickname", "新昵称", "sex", "0", "email", "editor@localhost.org", "face", "", "signature", "我的签名");
+                "nickname", "新昵称", "sex", "0", "email", "editor@localhost.org", "face", "", "signature", "<b>我的</b>签名");
             Assert.Equal("修改用户信息成功.", page.Message);
             Page profile = site.Site.NewBrowser().Get("/user/view/editor");
             Assert.Contains("<dd>新昵称</dd>", profile.Text);
-            Assert.Contains("<dd>我的签名</dd>", profile.Text);
+            Assert.Contains("<dd>&lt;b&gt;我的&lt;/b&gt;签名</dd>", profile.Text);
+            Assert.Contains(">&lt;b&gt;我的&lt;/b&gt;签名</textarea>", browser.Get("/user/edit").Text);
             Assert.Equal("用户登陆错误", site.Site.NewBrowser().LogIn("editor", "pw1234").Message);
             Assert.Equal("登陆成功", site.Site.NewBrowser().LogIn("editor", "pw5678").Message);
         }

@@ -12,7 +12,7 @@
     </select></p>
     <p><label>邮箱</label> <input type="text" name="email" value="<%= Html.Encode(Model.userinfo.mail) %>" /></p>
     <p><label>头像</label> <input type="text" name="face" value="<%= Html.Encode(Model.userinfo.face) %>" /></p>
-    <p><label>签名</label><br /><textarea name="signature" rows="4" cols="60"><%= Html.Encode(Model.userinfo.signature) %></textarea></p>
+    <p><label>签名</label><br /><textarea name="signature" rows="4" cols="60"><%= Model.userinfo.signature %></textarea></p>
     <p><input type="submit" value="保存" /></p>
 </form>
 </asp:Content>

@@ -8,6 +8,6 @@
     <dt>日志数</dt><dd><%= Model.postnum %></dd>
     <dt>注册时间</dt><dd><%= Model.userinfo.regtime.ToString("yyyy-MM-dd") %></dd>
     <dt>最后登录</dt><dd><%= Model.userinfo.lastlogintime.ToString("yyyy-MM-dd HH:mm") %></dd>
-    <dt>签名</dt><dd><%= Html.Encode(Model.userinfo.signature) %></dd>
+    <dt>签名</dt><dd><%= Model.userinfo.signature %></dd>
 </dl>
 </asp:Content>
