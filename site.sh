@@ -1,7 +1,8 @@
 #!/usr/bin/env bash
 # Starts or stops the BeldeRia site: the built site is copied to a run folder and served by Debian's
 # fastcgi-mono-server4 behind nginx on 127.0.0.1.
-#   ./site.sh start [RUN_DIR]   build, copy 010_BeldeRiaWeb to RUN_DIR/site (fresh), start, wait until it answers
+#   ./site.sh start [RUN_DIR]   build, copy 010_BeldeRiaWeb to RUN_DIR/site, start, wait until it answers; a site already
+#                               there keeps its settings and data, and only its bin is refreshed
 #   ./site.sh stop  [RUN_DIR]
 set -u
 PORT=${BELDERIA_PORT:-8093}          # the site's port; fastcgi listens on PORT+1000
@@ -20,8 +21,12 @@ stop() {
 start() {
   stop
   dotnet build "$ROOT/010_BeldeRiaWeb/BeldeRia.Web.csproj" -nologo -v q >"$RUN/build.log" 2>&1 || { cat "$RUN/build.log"; exit 1; }
-  rm -rf "$RUN/site" && mkdir -p "$RUN/site"
-  (cd "$ROOT/010_BeldeRiaWeb" && tar --exclude=./src --exclude=./obj --exclude='./*.csproj' -cf - .) | (cd "$RUN/site" && tar -xf -)
+  if [ -d "$RUN/site" ]; then
+    rm -rf "$RUN/site/bin" && cp -r "$ROOT/010_BeldeRiaWeb/bin" "$RUN/site/bin"
+  else
+    mkdir -p "$RUN/site"
+    (cd "$ROOT/010_BeldeRiaWeb" && tar --exclude=./src --exclude=./obj --exclude='./*.csproj' -cf - .) | (cd "$RUN/site" && tar -xf -)
+  fi
   mkdir -p "$RUN/site/App_Data" "$RUN/tmp"
   cat > "$RUN/nginx.conf" <<CONF
 worker_processes 1; daemon off; pid $RUN/nginx.pid; error_log $RUN/nginx-error.log warn;

@@ -52,11 +52,16 @@ namespace BeldeRia.Tests.Http
             Assert.Equal("1", XDocument.Parse(posted.Text).Root.Element(ns + "ID").Value);
         }
 
+        ChannelFactory<IBlogService> BlogService()
+        {
+            return new ChannelFactory<IBlogService>(new BasicHttpBinding { MaxReceivedMessageSize = 4194304 },
+                new EndpointAddress(site.Site.Base + "/service/BlogService.svc"));
+        }
+
         [Fact]
         public void BlogServiceReadsAndWritesWithALoginToken()
         {
-            var factory = new ChannelFactory<IBlogService>(new BasicHttpBinding { MaxReceivedMessageSize = 4194304 },
-                new EndpointAddress(site.Site.Base + "/service/BlogService.svc"));
+            var factory = BlogService();
             IBlogService service = factory.CreateChannel();
             Assert.Equal("BeldeRia", service.GetConfig().title);
             Assert.Equal(3, service.GetCategories().Count);
@@ -83,6 +88,19 @@ namespace BeldeRia.Tests.Http
             Assert.Null(service.GetBlog(id));
             Assert.Equal(count, service.CountBlog(null, BlogState.Show));
             factory.Close();
+        }
+
+        [Fact]
+        public void AnInstalledSiteKeepsItsPostsOverARestartWhenAWcfCallComesFirst()
+        {
+            site.Write("重启之前", "before-restart");
+            site.Site.Restart();
+            var factory = BlogService();
+            Assert.Equal("BeldeRia", factory.CreateChannel().GetConfig().title);
+            factory.Close();
+            Page home = site.Site.NewBrowser().Get("/");
+            Assert.Equal(site.Site.Base + "/blog/index", home.Url);
+            Assert.Contains("重启之前", home.Titles);
         }
     }
 }

@@ -6,7 +6,7 @@ using System.Threading;
 
 namespace BeldeRia.Tests.Http
 {
-    /// <summary>A fresh copy of the site served by ./site.sh in its own run folder and port.</summary>
+    /// <summary>The site served by ./site.sh in its own run folder, emptied first, and port.</summary>
     public class Site : IDisposable
     {
         public static readonly string Root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", ".."));
@@ -20,6 +20,8 @@ namespace BeldeRia.Tests.Http
             this.port = port;
             RunDir = Path.Combine(Path.GetTempPath(), "belderia-tests", name);
             Base = "http://127.0.0.1:" + port;
+            if (Directory.Exists(RunDir))
+                Directory.Delete(RunDir, true);
             Script("start");
         }
 
@@ -44,6 +46,12 @@ namespace BeldeRia.Tests.Http
                 if (process.ExitCode != 0)
                     throw new InvalidOperationException("site.sh " + verb + ": " + output);
             }
+        }
+
+        public void Restart()
+        {
+            Script("stop");
+            Script("start");
         }
 
         public Browser NewBrowser()

@@ -23,7 +23,7 @@ namespace BeldeRia.Core.Cache
     {
         #region 属性
         /// <summary>
-        /// Taken once from the current request in the static constructor.
+        /// The application cache, taken once in the static constructor.
         /// </summary>
         static private System.Web.Caching.Cache cache;
 
@@ -42,9 +42,8 @@ namespace BeldeRia.Core.Cache
 
         static ObjectCache()
         {
-            // HttpContext.Current must exist when the class is first used, so that first use has
-            // to happen during a request.
-            cache = HttpContext.Current.Cache;
+            // HttpRuntime.Cache needs no request: the first use may come from a WCF call.
+            cache = HttpRuntime.Cache;
             SaveTime = 15;
         }
         #endregion
