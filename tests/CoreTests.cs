@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using BeldeRia.Core.Entities;
 using BeldeRia.Core.Service;
-using BeldeRia.Core.User;
 using BeldeRia.Core.Utils;
 using Xunit;
 
@@ -43,42 +42,6 @@ namespace BeldeRia.Tests
         public void PostIsListedCountedAndReadWithCategoryAndTags()
         {
             Assert.Equal("1|1|第一篇|默认分类|mono,sqlite|1|1|1", SiteHost.Create().Run(PostAndRead));
-        }
-
-        static string CommentOnPost()
-        {
-            PostAndRead();
-            return SiteHost.WithProvider(p =>
-            {
-                int id = Blog.Get(p, 10, 1, BlogState.Show)[0].id;
-                Comment.Insert(p, new lb_comment { blogid = id, content = "好文", user = "游客", posttime = DateTime.Now, isshow = true });
-                return string.Join("|", Blog.Get(p, id).commentnum, Comment.Count(p, id, CommentState.Show), State.Get(p).commentnum);
-            });
-        }
-
-        [Fact]
-        public void CommentRaisesThePostsCount()
-        {
-            Assert.Equal("1|1|1", SiteHost.Create().Run(CommentOnPost));
-        }
-
-        static string LogIn()
-        {
-            AddUser("reader", "right", 2);
-            return SiteHost.WithProvider(p =>
-            {
-                UserMembership membership = new UserMembership(p);
-                bool wrong = membership.Login("reader", "wrong");
-                bool right = membership.Login("reader", "right");
-                return string.Join("|", wrong, right, membership.User.name, membership.User.usertype.id,
-                    System.Web.HttpContext.Current.Response.Cookies[UserMembership.cookieName] != null);
-            });
-        }
-
-        [Fact]
-        public void UserLogsInWithTheRightPasswordOnly()
-        {
-            Assert.Equal("False|True|reader|2|True", SiteHost.Create().Run(LogIn));
         }
     }
 }

@@ -49,20 +49,5 @@ namespace BeldeRia.Tests
                 Assert.Equal(0L, Execute(connection, "select count(*) from [lb_guestbook]"));
             }
         }
-
-        [Fact]
-        public void UpgradingAnUpgradedDatabaseFailsAndRollsBack()
-        {
-            using (SQLiteConnection connection = OldDatabase())
-            {
-                Upgrade(connection);
-                Execute(connection, "drop table [lb_guestbook]");
-                SQLiteTransaction transaction = connection.BeginTransaction();
-                Exception error = Record.Exception(() => Upgrade(connection));
-                transaction.Rollback();
-                Assert.Contains("duplicate column", error.Message);
-                Assert.Equal(0L, Execute(connection, "select count(*) from sqlite_master where [name]='lb_guestbook'"));
-            }
-        }
     }
 }

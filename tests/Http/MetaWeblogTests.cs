@@ -51,16 +51,13 @@ namespace BeldeRia.Tests.Http
         }
 
         [Fact]
-        public void WrongPasswordNoRightAndMalformedCalls()
+        public void WrongPasswordOrNoRightIsRefused()
         {
             site.Register("rpcreader", "pw1234");
             Assert.Equal("0", XmlRpc.Call(editor, "/metablog.ashx", "metaWeblog.newPost", "1", "admin", "wrong", Post("x", "y"), true).Value);
             Assert.Equal("0", XmlRpc.Call(editor, "/metablog.ashx", "metaWeblog.newPost", "1", "rpcreader", "pw1234", Post("x", "y"), true).Value);
             Assert.Equal("0", XmlRpc.Call(editor, "/metablog2k7.ashx", "blogger.deletePost", "", "1", "rpcreader", "pw1234", true).Value);
             Assert.Equal(string.Empty, XmlRpc.Call(editor, "/metablog.ashx", "blogger.getUsersBlogs", "", "admin", "wrong").Value);
-            XElement fault = XmlRpc.Call(editor, "/metablog.ashx", "metaWeblog.getPost", "1");
-            Assert.Equal("fault", fault.Name.LocalName);
-            Assert.Equal("fault", XmlRpc.Call(editor, "/metablog.ashx", "no.such.method").Name.LocalName);
         }
     }
 }

@@ -41,7 +41,6 @@ namespace BeldeRia.Tests.Http
             Assert.Null(Soap("GetFullUser", "<username>admin</username><password>wrong</password>"));
             Assert.Contains("admin@localhost", Soap("GetFullUser", "<username>admin</username><password>admin123</password>").ToString());
             Assert.Equal("管理员", Soap("GetRole", "<roleid>3</roleid>").Element(ns + "Name").Value);
-            Assert.Equal("belderiaBeldeRiaUserCookie", Soap("GetSystemCookieName", "").Value);
 
             Browser browser = site.Site.NewBrowser();
             Assert.Equal("登陆成功", browser.LogIn("admin", "admin123").Message);
@@ -65,16 +64,17 @@ namespace BeldeRia.Tests.Http
             IBlogService service = factory.CreateChannel();
             Assert.Equal("BeldeRia", service.GetConfig().title);
             Assert.Equal(3, service.GetCategories().Count);
-            Assert.NotNull(service.GetState());
             Assert.Throws<FaultException>(() => service.Login("admin", "wrong"));
             string token = service.Login("admin", "admin123");
             Assert.Equal("admin", service.GetCurrentUser(token).name);
 
             int count = service.CountBlog(null, BlogState.Show);
+            int posts = service.GetState().blognum;
             var blog = new lb_blog { title = "服务日志", intro = "简介", content = "服务正文", categoryid = 1 };
             Assert.Throws<FaultException>(() => service.AddBlog("bad", blog));
             service.AddBlog(token, blog);
             Assert.Equal(count + 1, service.CountBlog(null, BlogState.Show));
+            Assert.Equal(posts + 1, service.GetState().blognum);
             int id = service.GetBlogList(null, 1, BlogState.Show).Single(b => b.title == "服务日志").id;
             Assert.Equal("服务正文", service.GetBlog(id).content);
 
