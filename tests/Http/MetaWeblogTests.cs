@@ -34,13 +34,17 @@ namespace BeldeRia.Tests.Http
             Assert.Contains("默认分类", categories.Descendants("member").Where(m => m.Element("name").Value == "title").Select(m => m.Element("value").Value));
 
             string title = "编辑器日志" + endpoint.Length;
+            site.Write("置顶" + title, "pinned" + endpoint.Length, "istop", "true");
             string id = XmlRpc.Call(editor, endpoint, "metaWeblog.newPost", "1", "admin", "admin123", Post(title, "<p>编辑器正文</p>"), true).Value;
             Assert.Contains("<h2>" + title + "</h2>", site.Site.NewBrowser().Get("/blog/view/" + id).Text);
-            Assert.Equal(title, XmlRpc.Member(XmlRpc.Call(editor, endpoint, "metaWeblog.getRecentPosts", "1", "admin", "admin123", 5), "title"));
+            Assert.Contains(title, site.Site.NewBrowser().Get("/blog/index").Titles);
+            XElement recent = XmlRpc.Call(editor, endpoint, "metaWeblog.getRecentPosts", "1", "admin", "admin123", 5);
+            Assert.Contains(title, recent.Descendants("member").Where(m => m.Element("name").Value == "title").Select(m => m.Element("value").Value));
             Assert.Equal("<p>编辑器正文</p>", XmlRpc.Member(XmlRpc.Call(editor, endpoint, "metaWeblog.getPost", id, "admin", "admin123"), "description"));
 
             Assert.Equal("1", XmlRpc.Call(editor, endpoint, "metaWeblog.editPost", id, "admin", "admin123", Post(title + "改", "改后的正文"), true).Value);
             Assert.Contains("改后的正文", site.Site.NewBrowser().Get("/blog/view/" + id).Text);
+            Assert.Contains(title + "改", site.Site.NewBrowser().Get("/blog/index").Titles);
 
             var file = new Dictionary<string, object> { { "name", "images/pic.png" }, { "type", "image/png" }, { "bits", new byte[] { 1, 2, 3, 4 } } };
             string url = XmlRpc.Member(XmlRpc.Call(editor, endpoint, "metaWeblog.newMediaObject", mediaBlogId, "admin", "admin123", file), "url");
@@ -48,6 +52,7 @@ namespace BeldeRia.Tests.Http
 
             Assert.Equal("1", XmlRpc.Call(editor, endpoint, "blogger.deletePost", "", id, "admin", "admin123", true).Value);
             Assert.Equal("获取日志数据错误", site.Site.NewBrowser().Get("/blog/view/" + id).Message);
+            Assert.DoesNotContain(title + "改", site.Site.NewBrowser().Get("/blog/index").Titles);
         }
 
         [Fact]

@@ -61,6 +61,7 @@ namespace BeldeRia.Tests.Http
         public void SearchFindsTitlesAndAnEmptyResultGivesTheMessage()
         {
             Assert.Equal(new[] { "日志12", "日志11", "日志10", "日志1" }, reader.Get("/blog/search?q=" + Uri.EscapeDataString("日志1")).Titles);
+            Assert.Equal(new[] { "日志5 O&#39;Brien&#39;s day" }, reader.Get("/blog/search?q=" + Uri.EscapeDataString("O'Brien")).Titles);
             Assert.Equal("查询错误", reader.Get("/blog/search/nothing").Message);
             Assert.Equal("关键字为空", reader.Get("/blog/search?q=").Message);
         }

@@ -70,12 +70,12 @@ namespace BeldeRia.Tests.Http
 
             int count = service.CountBlog(null, BlogState.Show);
             int posts = service.GetState().blognum;
-            var blog = new lb_blog { title = "服务日志", intro = "简介", content = "服务正文", categoryid = 1 };
+            var blog = new lb_blog { title = "Dan's 服务日志", intro = "简介", content = "服务正文", categoryid = 1 };
             Assert.Throws<FaultException>(() => service.AddBlog("bad", blog));
             service.AddBlog(token, blog);
             Assert.Equal(count + 1, service.CountBlog(null, BlogState.Show));
             Assert.Equal(posts + 1, service.GetState().blognum);
-            int id = service.GetBlogList(null, 1, BlogState.Show).Single(b => b.title == "服务日志").id;
+            int id = service.SearchBlogListByTitle("Dan's", 1, BlogState.Show).Single().id;
             Assert.Equal("服务正文", service.GetBlog(id).content);
 
             service.AddComment(token, new lb_comment { blogid = id, content = "服务评论" });

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Data.SQLite;
 using System.IO;
+using System.Net.Http;
 using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -88,9 +90,16 @@ namespace BeldeRia.Tests.Http
             int id = site.Write("被引用", "tracked");
             Page answer = site.Site.NewBrowser().Post("/blog/trackback/" + id, "title", "引用我的文章", "excerpt", "文章摘要", "url", "http://127.0.0.1/other/1", "blog_name", "另一个博客");
             Assert.Contains("<error>0</error>", answer.Text);
+            // a second blog, seen through a proxy: one IP may send one trackback in five minutes
+            var second = new HttpRequestMessage(HttpMethod.Post, site.Site.Base + "/blog/trackback/" + id) { Content = new FormUrlEncodedContent(new Dictionary<string, string> {
+                { "title", "第二篇引用" }, { "excerpt", "第二个摘要" }, { "url", "http://127.0.0.2/other/2" }, { "blog_name", "第三个博客" } }) };
+            second.Headers.Add("X-Forwarded-For", "10.0.0.2");
+            Assert.Contains("<error>0</error>", site.Site.NewBrowser().Send(second).Text);
             Page list = site.Site.NewBrowser().Get("/blog/track/" + id);
             Assert.Contains("<title>引用我的文章</title>", list.Text);
             Assert.Contains("文章摘要", list.Text);
+            Assert.Contains("<title>第二篇引用</title>", list.Text);
+            Assert.Equal(2, Regex.Matches(list.Text, "<link>" + site.Site.Base + "/blog/view/" + id + "</link>").Count);
         }
     }
 }

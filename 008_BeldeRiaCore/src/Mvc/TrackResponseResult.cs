@@ -185,7 +185,7 @@ namespace BeldeRia.Core.Mvc
             {
                 SyndicationItem item = new SyndicationItem();
                 item.Title = new TextSyndicationContent(track.title);
-                item.AddPermalink(new Uri(request.Url.GetLeftPart(UriPartial.Authority) + urlHelper.RouteUrl(new { controller = "blog", action = "view", routepath = track.id.ToString() })));
+                item.AddPermalink(new Uri(request.Url.GetLeftPart(UriPartial.Authority) + urlHelper.RouteUrl(new { controller = "blog", action = "view", routepath = track.blogid.ToString() })));
                 item.Authors.Add(new SyndicationPerson(track.site, track.site, track.siteurl));
                 item.Content = new TextSyndicationContent(track.intro);
                 item.Id = track.id.ToString();
@@ -193,10 +193,12 @@ namespace BeldeRia.Core.Mvc
                 items.Add(item);
             }
 
-            Rss20ItemFormatter format = new Rss20ItemFormatter(items[0]);
             MemoryStream stream = new MemoryStream();
-            XmlWriter writer = XmlWriter.Create(stream);
-            format.WriteTo(writer);
+            XmlWriter writer = XmlWriter.Create(stream, new XmlWriterSettings { ConformanceLevel = ConformanceLevel.Fragment });
+            foreach (SyndicationItem item in items)
+            {
+                new Rss20ItemFormatter(item).WriteTo(writer);
+            }
             writer.Flush();
 
             stream.Seek(0, SeekOrigin.Begin);

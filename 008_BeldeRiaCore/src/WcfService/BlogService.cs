@@ -37,12 +37,12 @@ namespace BeldeRia.Core.WcfService
 
         public int CountBlogByTag(string tag, BlogState state)
         {
-            return Call(() => Blog.CountFromSearchTags(this.Provider, tag.SqlEncode(), state));
+            return Call(() => Blog.CountFromSearchTags(this.Provider, tag, state));
         }
 
         public int CountBlogByTitle(string s, BlogState state)
         {
-            return Call(() => Blog.CountFromSearchTitle(this.Provider, s.SqlEncode(), state));
+            return Call(() => Blog.CountFromSearchTitle(this.Provider, s, state));
         }
 
         public List<lb_blog> GetBlogList(int? categoryId, int page, BlogState state)
@@ -62,12 +62,12 @@ namespace BeldeRia.Core.WcfService
 
         public List<lb_blog> SearchBlogListByTitle(string s, int page, BlogState state)
         {
-            return Call(() => Blog.SearchTitle(this.Provider, s.SqlEncode(), this.Config.blogpage, page, state).ToList());
+            return Call(() => Blog.SearchTitle(this.Provider, s, this.Config.blogpage, page, state).ToList());
         }
 
         public List<lb_blog> SearchBlogListByTag(string tag, int page, BlogState state)
         {
-            return Call(() => Blog.SearchTags(this.Provider, tag.SqlEncode(), this.Config.blogpage, page, state).ToList());
+            return Call(() => Blog.SearchTags(this.Provider, tag, this.Config.blogpage, page, state).ToList());
         }
 
         public lb_blog GetBlog(int id)

@@ -133,20 +133,20 @@ namespace BeldeRia.Core.Data.Sqlite
 
         public void AddHits(IDbProvider provider, int id, int num)
         {
-            string sql = string.Format("update [lb_blog] set [hits]=[hits]+{0} where [id]={1}", num, id);
-            SqliteHelper.Instance.ExecuteNonQuery(provider, sql);
+            string sql = "update [lb_blog] set [hits]=[hits]+@num where [id]=@id";
+            SqliteHelper.Instance.ExecuteNonQuery(provider, sql, SqliteHelper.Instance.CreateParameter("@num", num), SqliteHelper.Instance.CreateParameter("@id", id));
         }
 
         public void AddCommentNum(IDbProvider provider, int id, int num)
         {
-            string sql = string.Format("update [lb_blog] set [commentnum]=[commentnum]+{0} where [id]={1}", num, id);
-            SqliteHelper.Instance.ExecuteNonQuery(provider, sql);
+            string sql = "update [lb_blog] set [commentnum]=[commentnum]+@num where [id]=@id";
+            SqliteHelper.Instance.ExecuteNonQuery(provider, sql, SqliteHelper.Instance.CreateParameter("@num", num), SqliteHelper.Instance.CreateParameter("@id", id));
         }
 
         public void AddTrackNum(IDbProvider provider, int id, int num)
         {
-            string sql = string.Format("update [lb_blog] set [tracknum]=[tracknum]+{0} where [id]={1}", num, id);
-            SqliteHelper.Instance.ExecuteNonQuery(provider, sql);
+            string sql = "update [lb_blog] set [tracknum]=[tracknum]+@num where [id]=@id";
+            SqliteHelper.Instance.ExecuteNonQuery(provider, sql, SqliteHelper.Instance.CreateParameter("@num", num), SqliteHelper.Instance.CreateParameter("@id", id));
         }
 
         public IList<lb_blog> GetFromCategory(IDbProvider provider, int categoryid)
@@ -342,7 +342,7 @@ namespace BeldeRia.Core.Data.Sqlite
 
         /// <summary>
         /// Builds one condition for each BlogState flag set in selectState and joins them with and,
-        /// in the fixed order show, hidden, lock, unlock, top, untop. For example, Show | Unlock
+        /// in the fixed order show, hidden, lock, unlock, top, untop. For example, Show | UnLock
         /// gives [isshow]=1 and [islock]=0. No flags give an empty string.
         /// </summary>
         private string CreateWhereString(BlogState selectState)

@@ -758,8 +758,8 @@ namespace BeldeRia.Core.Mvc.Controllers
                 return base.Message("关键字为空", "搜索关键字不能为空.", MessageIcon.Error);
             }
             page = new int?((page == null) ? 1 : page.Value);
-            base.ViewData["recordcount"] = Service.Blog.CountFromSearchTitle(Provider, q.SqlEncode(), BlogState.Show);
-            IList<lb_blog> source = Service.Blog.SearchTitle(Provider, q.SqlEncode(), Service.Config.Get(Provider).blogpage, page.Value, BlogState.Show);
+            base.ViewData["recordcount"] = Service.Blog.CountFromSearchTitle(Provider, q, BlogState.Show);
+            IList<lb_blog> source = Service.Blog.SearchTitle(Provider, q, Service.Config.Get(Provider).blogpage, page.Value, BlogState.Show);
             if (source.Count <= 0)
             {
                 return base.Message("查询错误", "查询结果为空.", MessageIcon.Warning);
@@ -782,8 +782,8 @@ namespace BeldeRia.Core.Mvc.Controllers
         public ActionResult Tag(string q, int? page)
         {
             page = new int?((page == null) ? 1 : page.Value);
-            base.ViewData["recordcount"] = Service.Blog.CountFromSearchTags(Provider, q.SqlEncode(), BlogState.Show);
-            IList<lb_blog> source = Service.Blog.SearchTags(Provider, q.SqlEncode(), Service.Config.Get(Provider).blogpage, page.Value, BlogState.Show);
+            base.ViewData["recordcount"] = Service.Blog.CountFromSearchTags(Provider, q, BlogState.Show);
+            IList<lb_blog> source = Service.Blog.SearchTags(Provider, q, Service.Config.Get(Provider).blogpage, page.Value, BlogState.Show);
             if (source.Count <= 0)
             {
                 return base.Message("系统信息", "没有与该Tag相关的日志.", MessageIcon.Error);

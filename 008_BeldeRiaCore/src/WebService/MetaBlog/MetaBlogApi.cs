@@ -116,6 +116,7 @@ namespace BeldeRia.Core.WebService.MetaBlog {
                             blog.content = post.description;
                             blog.title = post.title;
                             Service.Blog.Update(provider, blog);
+                            Cache.ObjectCache.RegexRemove(".*blog.*");
                             return true;
                         }
                     }
@@ -207,7 +208,8 @@ namespace BeldeRia.Core.WebService.MetaBlog {
 
                             Cache.ObjectCache.RegexRemove(".*blog.*");
                             Cache.CalendarCache.Delete(blog.posttime.Year, blog.posttime.Month);
-                            return Service.Blog.Get(provider, 1, 1, Entities.BlogState.Show)[0].id.ToString();
+                            // 新日志的id最大, 即id上限之前的那一篇 (列表首位可能是置顶日志)
+                            return Service.Blog.GetAbout(provider, int.MaxValue).First.id.ToString();
                         }
                     }
                 }
@@ -264,6 +266,7 @@ namespace BeldeRia.Core.WebService.MetaBlog {
                     if (authority.Edit) {
                         int blogID = ConvertBlogID(postid);
                         Service.Blog.Delete(provider, blogID);
+                        Cache.ObjectCache.RegexRemove(".*blog.*");
                         return true;
                     }
                 }

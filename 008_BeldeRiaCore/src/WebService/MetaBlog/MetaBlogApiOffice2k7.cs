@@ -141,6 +141,7 @@ namespace BeldeRia.Core.WebService.MetaBlog
                             blog.content = post.description;
                             blog.title = post.title;
                             Blog.Update(provider, blog);
+                            BeldeRia.Core.Cache.ObjectCache.RegexRemove(".*blog.*");
                             return true;
                         }
                     }
@@ -256,7 +257,8 @@ namespace BeldeRia.Core.WebService.MetaBlog
                             Blog.Insert(provider, blog);
                             BeldeRia.Core.Cache.ObjectCache.RegexRemove(".*blog.*");
                             BeldeRia.Core.Cache.CalendarCache.Delete(blog.posttime.Year, blog.posttime.Month);
-                            return Blog.Get(provider, 1, 1, BlogState.Show)[0].id.ToString();
+                            // 新日志的id最大, 即id上限之前的那一篇 (列表首位可能是置顶日志)
+                            return Blog.GetAbout(provider, int.MaxValue).First.id.ToString();
                         }
                     }
                 }
@@ -329,6 +331,7 @@ namespace BeldeRia.Core.WebService.MetaBlog
                     {
                         int id = this.ConvertBlogID(postid);
                         Blog.Delete(provider, id);
+                        BeldeRia.Core.Cache.ObjectCache.RegexRemove(".*blog.*");
                         return true;
                     }
                 }
