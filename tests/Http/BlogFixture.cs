@@ -4,7 +4,7 @@ using Xunit;
 
 namespace BeldeRia.Tests.Http
 {
-    /// <summary>An installed site with twelve posts by the admin (the fifth with a quote in its title), a guest comment and a trackback on the second post.</summary>
+    /// <summary>An installed site with twelve posts by the admin (a quote in a tag and in the fifth title), a guest comment and a trackback on the second post.</summary>
     public class BlogFixture : IDisposable
     {
         public readonly Site Site;
@@ -22,7 +22,7 @@ namespace BeldeRia.Tests.Http
             for (int i = 1; i <= 12; i++)
             {
                 Page page = Admin.Post("/blog/post", "title", i == 5 ? "日志5 O'Brien's day" : "日志" + i, "intro", "简介" + i, "content", "正文" + i,
-                    "tags", "mono,tag" + i, "come", "原创", "comeurl", Site.Base, "category", "1", "url", "post-" + i,
+                    "tags", "mono,O'Brien,tag" + i, "come", "原创", "comeurl", Site.Base, "category", "1", "url", "post-" + i,
                     "keywords", "k", "description", "d");
                 if (page.Message != "撰写新Blog成功.")
                     throw new InvalidOperationException(page.Text);

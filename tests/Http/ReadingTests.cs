@@ -71,7 +71,10 @@ namespace BeldeRia.Tests.Http
         {
             Assert.Equal(new[] { "日志7" }, reader.Get("/blog/tag/tag7").Titles);
             Assert.Contains("href=\"/blog/tag/mono\"", reader.Get("/blog/tags").Text);
-            Assert.Contains("title=\"12\">mono</a>", reader.Get("/blog/subtags/5").Text);
+            Assert.Equal(10, reader.Get("/blog/tag/" + Uri.EscapeDataString("O'Brien")).Titles.Count);
+            Page hot = reader.Get("/blog/subtags/5");
+            Assert.Contains("title=\"12\">mono</a>", hot.Text);
+            Assert.Contains("title=\"12\">O&#39;Brien</a>", hot.Text);
         }
 
         [Fact]

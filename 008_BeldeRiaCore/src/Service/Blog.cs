@@ -297,7 +297,7 @@ namespace BeldeRia.Core.Service {
                 // 更新tag
                 string[] tags = blog.tags.Split(',');
                 foreach (var tag in tags) {
-                    if (tag.Length > 0) ProviderManager.Factory.Tag.Delete(provider, Text.SqlEncode(tag));
+                    if (tag.Length > 0) ProviderManager.Factory.Tag.Delete(provider, tag);
                 }
 
 				provider.Commit();

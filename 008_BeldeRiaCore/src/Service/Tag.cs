@@ -24,7 +24,7 @@ namespace BeldeRia.Core.Service
 
         public static lb_tag Get(IDbProvider provider, String tagName)
         {
-            return Factory.Tag.Get(provider, Text.SqlEncode(tagName));
+            return Factory.Tag.Get(provider, tagName);
         }
 
         public static IList<lb_tag> GetOrderByHot(IDbProvider provider, Int32 pageSize, Int32 currentPage)
@@ -46,7 +46,7 @@ namespace BeldeRia.Core.Service
             {
                 if (s.Length > 0)
                 {
-                    list.Add(Factory.Tag.Get(provider, Text.SqlEncode(s)));
+                    list.Add(Factory.Tag.Get(provider, s));
                 }
             }
             return list;
