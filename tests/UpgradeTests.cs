@@ -28,21 +28,16 @@ namespace BeldeRia.Tests
                 return command.ExecuteScalar();
         }
 
-        static void Upgrade(SQLiteConnection connection)
-        {
-            var updater = new UpdateHelper12(connection);
-            updater.UpdateConfigTable();
-            updater.UpdateCategoryTable();
-            updater.UpdateBlogTable();
-            updater.UpdateGuestTable();
-        }
-
         [Fact]
         public void UpgradeAddsTheNewColumnsAndTheGuestbook()
         {
             using (SQLiteConnection connection = OldDatabase())
             {
-                Upgrade(connection);
+                var updater = new UpdateHelper12(connection);
+                updater.UpdateConfigTable();
+                updater.UpdateCategoryTable();
+                updater.UpdateBlogTable();
+                updater.UpdateGuestTable();
                 Assert.Equal("", Execute(connection, "select [keywords]||[description]||[notice] from [lb_config]"));
                 Assert.Equal(0L, Execute(connection, "select count(*) from [lb_category] where [isshowurl]=1 or [showurl]<>''"));
                 Assert.Equal("旧日志|0", Execute(connection, "select [title]||'|'||[isurl]||[url]||[keywords] from [lb_blog]"));

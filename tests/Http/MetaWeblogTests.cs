@@ -31,15 +31,14 @@ namespace BeldeRia.Tests.Http
             XElement blogs = XmlRpc.Call(editor, endpoint, "blogger.getUsersBlogs", "", "admin", "admin123");
             Assert.Equal("BeldeRia", XmlRpc.Member(blogs, "blogName"));
             XElement categories = XmlRpc.Call(editor, endpoint, "metaWeblog.getCategories", "1", "admin", "admin123");
-            Assert.Contains("默认分类", categories.Descendants("member").Where(m => m.Element("name").Value == "title").Select(m => m.Element("value").Value));
+            Assert.Contains("默认分类", XmlRpc.Members(categories, "title"));
 
             string title = "编辑器日志" + endpoint.Length;
             site.Write("置顶" + title, "pinned" + endpoint.Length, "istop", "true");
             string id = XmlRpc.Call(editor, endpoint, "metaWeblog.newPost", "1", "admin", "admin123", Post(title, "<p>编辑器正文</p>"), true).Value;
             Assert.Contains("<h2>" + title + "</h2>", site.Site.NewBrowser().Get("/blog/view/" + id).Text);
             Assert.Contains(title, site.Site.NewBrowser().Get("/blog/index").Titles);
-            XElement recent = XmlRpc.Call(editor, endpoint, "metaWeblog.getRecentPosts", "1", "admin", "admin123", 5);
-            Assert.Contains(title, recent.Descendants("member").Where(m => m.Element("name").Value == "title").Select(m => m.Element("value").Value));
+            Assert.Contains(title, XmlRpc.Members(XmlRpc.Call(editor, endpoint, "metaWeblog.getRecentPosts", "1", "admin", "admin123", 5), "title"));
             Assert.Equal("<p>编辑器正文</p>", XmlRpc.Member(XmlRpc.Call(editor, endpoint, "metaWeblog.getPost", id, "admin", "admin123"), "description"));
 
             Assert.Equal("1", XmlRpc.Call(editor, endpoint, "metaWeblog.editPost", id, "admin", "admin123", Post(title + "改", "改后的正文"), true).Value);

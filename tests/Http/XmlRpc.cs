@@ -34,11 +34,16 @@ namespace BeldeRia.Tests.Http
             return "<value><string>" + SecurityElement.Escape((string)arg) + "</string></value>";
         }
 
+        /// <summary>The texts of the named member in every struct of the value.</summary>
+        public static IEnumerable<string> Members(XElement value, string name)
+        {
+            return value.Descendants("member").Where(m => m.Element("name").Value == name).Select(m => m.Element("value").Value);
+        }
+
         /// <summary>The text of the named member of the first struct in the value.</summary>
         public static string Member(XElement value, string name)
         {
-            XElement member = value.Descendants("member").FirstOrDefault(m => m.Element("name").Value == name);
-            return member == null ? null : member.Element("value").Value;
+            return Members(value, name).FirstOrDefault();
         }
     }
 }

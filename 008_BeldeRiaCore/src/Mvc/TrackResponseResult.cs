@@ -205,7 +205,6 @@ namespace BeldeRia.Core.Mvc
             StreamReader sr = new StreamReader(stream, Encoding.UTF8);
             string answeritem = sr.ReadToEnd();
             stream.Close();
-            answeritem = Regex.Replace(answeritem, "<\\?xml.*\\?>", string.Empty);
             return answeritem;
         }
 
