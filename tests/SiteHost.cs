@@ -18,7 +18,7 @@ namespace BeldeRia.Tests
             string dir = Path.Combine(Path.GetTempPath(), "belderia-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(dir, "bin"));
             Directory.CreateDirectory(Path.Combine(dir, "App_Data"));
-            foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory))
+            foreach (string file in Directory.GetFiles(Path.GetDirectoryName(typeof(SiteHost).Assembly.Location)))
                 File.Copy(file, Path.Combine(dir, "bin", Path.GetFileName(file)));
             File.WriteAllText(Path.Combine(dir, "web.config"),
                 "<configuration><connectionStrings><add name=\"BlogDbSetting\" connectionString=\"~/App_Data/blog.db3\" " +

@@ -9,7 +9,7 @@ namespace BeldeRia.Tests.Http
     /// <summary>The site served by ./site.sh in its own run folder, emptied first, and port.</summary>
     public class Site : IDisposable
     {
-        public static readonly string Root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", ".."));
+        public static readonly string Root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(Site).Assembly.Location), "..", "..", ".."));
         public readonly string RunDir;
         public readonly string Base;
         readonly int port;
