@@ -16,7 +16,7 @@
             xhr.onload = function () {
                 var r;
                 try { r = JSON.parse(xhr.responseText); } catch (e) { r = null; }
-                if (r == null && (retry || 0) < 5) {
+                if (r == null && (retry || 0) < 30) {
                     // 修改web.config后程序会重新启动, 稍后重试
                     setTimeout(function () { runQuery(i, (retry || 0) + 1); }, 1000);
                     return;

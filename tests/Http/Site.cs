@@ -89,7 +89,7 @@ namespace BeldeRia.Tests.Http
             {
                 // as the page's script does: a reply that is not JSON (the restart after web.config is written) is asked again
                 Page reply = Step4(browser, query);
-                for (int retry = 0; retry < 5 && !reply.Text.StartsWith("{"); retry++)
+                for (int retry = 0; retry < 30 && !reply.Text.StartsWith("{"); retry++)
                 {
                     Thread.Sleep(1000);
                     reply = Step4(browser, query);
