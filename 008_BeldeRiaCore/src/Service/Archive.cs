@@ -33,9 +33,12 @@ namespace BeldeRia.Core.Service
 		/// <returns></returns>
 		public static IList<lb_archive> Get( IDbProvider provider )
 		{
-			if( archiveList == null )
-				Load( provider );
-			return archiveList;
+			lock( lockObject )
+			{
+				if( archiveList == null )
+					Load( provider );
+				return archiveList;
+			}
 		}
 		/// <summary>
 		/// 根据指定的ID获得存档信息
@@ -57,23 +60,28 @@ namespace BeldeRia.Core.Service
 			lb_archive archive = null;
 			try
 			{
-				// Single throws when no row exists for the month, and the catch then inserts a new
-				// row with a count of 1.
-				archive = Get( provider ).Single( ar => ar.year == year && ar.month == month );
-				// The count is changed on the snapshot's object before the store is updated.
-				archive.num += 1;
-				ProviderManager.Factory.Archive.Update( provider , archive );
+				// SingleOrDefault gives null when no row exists for the month, and a new row is
+				// then inserted with a count of 1.
+				archive = Get( provider ).SingleOrDefault( ar => ar.year == year && ar.month == month );
+				if( archive != null )
+				{
+					// The count is changed on the snapshot's object before the store is updated.
+					archive.num += 1;
+					ProviderManager.Factory.Archive.Update( provider , archive );
+				}
+				else
+				{
+					archive = new lb_archive();
+					archive.year = year;
+					archive.month = month;
+					archive.num = 1;
+					ProviderManager.Factory.Archive.Insert( provider , archive );
+				}
 			}
-			catch
+			finally
 			{
-				archive = new lb_archive();
-				archive.year = year;
-				archive.month = month;
-				archive.num = 1;
-				ProviderManager.Factory.Archive.Insert( provider , archive );
+				Remove();
 			}
-
-			Remove();
 		}
 
 		public static void DeleteOneBlog( IDbProvider provider , int year , int month )
