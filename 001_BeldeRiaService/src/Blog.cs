@@ -237,8 +237,10 @@ namespace BeldeRia.Service {
                 ProviderManager.Factory.Blog.Insert(provider, blog);
 
                 // 清空缓存
-                countCache.Remove(blog.categoryid);
-                countCache.Remove(0);
+                lock (lockObject) {
+                    countCache.Remove(blog.categoryid);
+                    countCache.Remove(0);
+                }
 
                 provider.Commit();
             }
