@@ -27,11 +27,14 @@ namespace BeldeRia.Core.Cache
         {
             IList<int> days = null;
             Pair<int, int> calendar = new Pair<int, int>(year, month);
-            if (!calendarCache.TryGetValue(calendar, out days))
+            lock (calendarCache)
             {
-                days = Blog.GetWriteDays(provider, year, month);
-                if (calendarCache.Count > maxsize) calendarCache.Clear();
-                calendarCache.Add(calendar, days);
+                if (!calendarCache.TryGetValue(calendar, out days))
+                {
+                    days = Blog.GetWriteDays(provider, year, month);
+                    if (calendarCache.Count > maxsize) calendarCache.Clear();
+                    calendarCache.Add(calendar, days);
+                }
             }
             return days;
         }
@@ -41,7 +44,7 @@ namespace BeldeRia.Core.Cache
         /// </summary>
         public static void Clear()
         {
-            calendarCache.Clear();
+            lock (calendarCache) calendarCache.Clear();
         }
 
         /// <summary>
@@ -52,7 +55,7 @@ namespace BeldeRia.Core.Cache
         public static void Delete(int year, int month)
         {
             Pair<int, int> calendar = new Pair<int, int>(year, month);
-            if (calendarCache.ContainsKey(calendar)) calendarCache.Remove(calendar);
+            lock (calendarCache) calendarCache.Remove(calendar);
         }
     }
 }
