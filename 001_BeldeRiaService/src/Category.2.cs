@@ -23,7 +23,8 @@ namespace BeldeRia.Service
         /// <returns></returns>
         public static IList<lb_category> Get(Data.IDbProvider provider)
         {
-            if (categoryList == null)
+            var list = categoryList;
+            if (list == null)
             {
                 lock (lockObject)
                 {
@@ -31,9 +32,10 @@ namespace BeldeRia.Service
                     {
                         categoryList = (ProviderManager.Factory.Category.Get(provider) as List<lb_category>).AsReadOnly();
                     }
+                    list = categoryList;
                 }
             }
-            return categoryList;
+            return list;
         }
 
         public static lb_category Get(IDbProvider provider, int id)
@@ -84,11 +86,11 @@ namespace BeldeRia.Service
                     int commentnum = 0;
                     foreach (var blog in blogs)
                     {
+                        tracknum += ProviderManager.Factory.Track.CountFromBlogID(provider, blog.id);
+                        commentnum += ProviderManager.Factory.Comment.Count(provider, blog.id, CommentState.Show);
                         ProviderManager.Factory.Blog.Delete(provider, blog.id);
                         ProviderManager.Factory.Comment.DeleteFromBlogID(provider, blog.id);
                         ProviderManager.Factory.Track.DeleteFromBlogID(provider, blog.id);
-                        tracknum += ProviderManager.Factory.Track.CountFromBlogID(provider, blog.id);
-                        commentnum += ProviderManager.Factory.Comment.Count(provider, blog.id, CommentState.Show);
                         var archives = Archive.Get(provider);
                         var archive = archives.Single(ar => ar.year == blog.posttime.Year && ar.month == blog.posttime.Month);
                         archive.num -= 1;
