@@ -128,6 +128,7 @@ namespace BeldeRia.Service
             {
                 // Any failure undoes the comment row and all counter changes. The error is
                 // rethrown wrapped, with the original as the inner exception.
+                State.Remove();
                 provider.Rollback();
                 throw new Exception("添加新的评论错误", ex);
             }
@@ -225,6 +226,10 @@ namespace BeldeRia.Service
                     // The same three-step id removal as in Insert, for the middle, start and end
                     // positions.
                     string mails = blog.mails.Replace("|" + cm.userid + "|", "|");
+                    if (mails.Trim() == cm.userid.ToString())
+                    {
+                        mails = string.Empty;
+                    }
                     if (mails.StartsWith(cm.userid+"|"))
                     {
                         mails = mails.Substring(cm.userid.ToString().Length + 1);
@@ -246,6 +251,7 @@ namespace BeldeRia.Service
             }
             catch (Exception ex)
             {
+                State.Remove();
                 provider.Rollback();
                 throw new Exception("无法删除该评论.", ex);
             }
