@@ -88,7 +88,7 @@ namespace BeldeRia.Service
                     }
                 }
 
-                mails = blog.mails;//保证发送邮件顺利
+                mails = blog.mails ?? string.Empty;//保证发送邮件顺利
 
                 ProviderManager.Factory.Blog.Update(provider, blog);
 
@@ -200,6 +200,7 @@ namespace BeldeRia.Service
                         mails = mails.Substring(comment.userid.ToString().Length + 1);
                     if (mails.EndsWith("|" + comment.userid))
                         mails = mails.Substring(0, mails.Length - comment.userid.ToString().Length - 1);
+                    if (mails.Trim() == comment.userid.ToString()) mails = string.Empty;
                     blog.mails = mails;
                 }
 
