@@ -31,11 +31,19 @@ namespace BeldeRia.Service
         /// <param name="provider">数据提供者</param>
         public static lb_config Get(IDbProvider provider)
         {
-            if (config == null) 
+            lb_config current = config;
+            if (current == null) 
             {
-                Load(provider);
+                lock (lockObject)
+                {
+                    if (config == null)
+                    {
+                        Load(provider);
+                    }
+                    current = config;
+                }
             }
-            return config;
+            return current;
         }
 
         /// <summary>
