@@ -228,7 +228,13 @@ namespace BeldeRia.Service.Mvc
             //检查评论灌水时间限制
             if (config.posttime > 0 && base.Request.Form.Count>0)
             {
-                TimeSpan timespan=DateTime.Now-visitTime;
+                HttpCookie postCookie = filterContext.HttpContext.Request.Cookies[WebConfig.PrefixKey + "PostTime"];
+                DateTime postTime = DateTime.Now.AddYears(-1);
+                if (postCookie != null)
+                {
+                    DateTime.TryParse(postCookie.Value, out postTime);
+                }
+                TimeSpan timespan=DateTime.Now-postTime;
                 if (timespan.TotalSeconds<config.posttime)
                 {
                     MessageEntity message = new MessageEntity();
@@ -241,6 +247,12 @@ namespace BeldeRia.Service.Mvc
                     viewResult.ViewData = (filterContext.Controller as Controller).ViewData;
                     viewResult.ViewName = "message";
                     filterContext.Result = viewResult;
+                }
+                else
+                {
+                    postCookie = new HttpCookie(WebConfig.PrefixKey + "PostTime");
+                    postCookie.Value = DateTime.Now.ToString(); //记录提交时间
+                    filterContext.HttpContext.Response.Cookies.Add(postCookie);
                 }
             }
 
