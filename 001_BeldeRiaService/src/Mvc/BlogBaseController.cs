@@ -65,11 +65,12 @@ namespace BeldeRia.Service.Mvc
                     {
                         if (blackips == null)
                         {
-                            blackips = new List<string>();
+                            List<string> list = new List<string>();
                             foreach (string item in temp)
                             {
-                                blackips.Add(item.Trim());
+                                list.Add(item.Trim());
                             }
+                            blackips = list;
                         }
                     }
                 }
@@ -104,11 +105,10 @@ namespace BeldeRia.Service.Mvc
                     }
                 }
             }
-            // skinname comes from the shared engine, which the SkinName setter may have changed,
-            // while skinpath here always comes from the config.
+            // skinname and skinpath both come from the shared engine, which the SkinName setter may have changed.
             ViewData["skinname"] = currentViewEngine.SkinName;
             //为了让IE6的用户也能完全使用兼容模式,这里转换路径为相对于站点的
-            ViewData["skinpath"] = string.Format("skins/{0}/", Config.Get(this.Provider).skinpath);
+            ViewData["skinpath"] = string.Format("skins/{0}/", currentViewEngine.SkinName);
 
             ViewData["state"] = State.Get(this.Provider);
             ViewData["config"] = Config.Get(this.Provider);
