@@ -49,7 +49,7 @@ namespace BeldeRia.Service.Mvc
                 if (number % 2 == 0)
                     code = (char)('1' + (char)(number % 9));
                 else
-                    code = (char)('A' + (char)(number % 26));
+                    code = (char)('A' + (char)((number / 2) % 26));
 
                 checkCode += code.ToString();
             }
@@ -84,12 +84,13 @@ namespace BeldeRia.Service.Mvc
                     int y1 = random.Next(image.Height);
                     int y2 = random.Next(image.Height);
 
-                    g.DrawLine(new Pen(Color.Silver), x1, y1, x2, y2);
+                    using (Pen pen = new Pen(Color.Silver))
+                        g.DrawLine(pen, x1, y1, x2, y2);
                 }
 
-                Font font = new System.Drawing.Font("Arial", 13, (System.Drawing.FontStyle.Bold));
-                System.Drawing.Drawing2D.LinearGradientBrush brush = new System.Drawing.Drawing2D.LinearGradientBrush(new Rectangle(0, 0, image.Width, image.Height), Color.Black, Color.Gray, 1.2f, true);
-                g.DrawString(checkCode, font, brush, 2, 1);
+                using (Font font = new System.Drawing.Font("Arial", 13, (System.Drawing.FontStyle.Bold)))
+                using (System.Drawing.Drawing2D.LinearGradientBrush brush = new System.Drawing.Drawing2D.LinearGradientBrush(new Rectangle(0, 0, image.Width, image.Height), Color.Black, Color.Gray, 1.2f, true))
+                    g.DrawString(checkCode, font, brush, 2, 1);
 
                 //画图片的前景干扰点
                 for (int i = 0; i < 20; i++)
@@ -101,7 +102,8 @@ namespace BeldeRia.Service.Mvc
                 }
 
                 //画图片的边框线
-                g.DrawRectangle(new Pen(Color.Silver), 0, 0, image.Width - 1, image.Height - 1);
+                using (Pen pen = new Pen(Color.Silver))
+                    g.DrawRectangle(pen, 0, 0, image.Width - 1, image.Height - 1);
 
                 //保存图片数据
                 MemoryStream stream = new MemoryStream();
