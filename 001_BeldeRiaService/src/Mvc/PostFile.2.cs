@@ -29,7 +29,7 @@ namespace BeldeRia.Service.Mvc
 
         public void SaveAs(string path)
         {
-            using (var fs = new System.IO.FileStream(path, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite, System.IO.FileShare.ReadWrite))
+            using (var fs = new System.IO.FileStream(path, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite, System.IO.FileShare.ReadWrite))
             {
                 fs.Write(this.Buffer, 0, this.Buffer.Length);
             }
