@@ -29,7 +29,7 @@ namespace BeldeRia.Service.Mvc
 
         public void SaveAs(string path)
         {
-            using (FileStream fs = new FileStream(path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite))
+            using (FileStream fs = new FileStream(path, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite))
             {
                 fs.Write(Buffer, 0, Buffer.Length);
             }
