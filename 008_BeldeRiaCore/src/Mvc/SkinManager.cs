@@ -60,7 +60,15 @@ namespace BeldeRia.Core.Mvc
                 // skin whose Path is "blue".
                 if (System.IO.File.Exists(Text.AppendPath(Text.AppendPath(this.RootPath, item.Name), "skin.xml")))
                 {
-                    SkinEntity temp = Get(Text.AppendPath(Text.AppendPath(this.RootPath, item.Name), "skin.xml"),item.Name);
+                    SkinEntity temp;
+                    try
+                    {
+                        temp = Get(Text.AppendPath(Text.AppendPath(this.RootPath, item.Name), "skin.xml"),item.Name);
+                    }
+                    catch (XmlException)
+                    {
+                        temp = null;
+                    }
                     if (temp != null)
                         list.Add(temp);
                 }
@@ -83,8 +91,8 @@ namespace BeldeRia.Core.Mvc
                 // With no resolver, the parser does not fetch external DTDs or entities that the
                 // descriptor refers to.
                 xml.XmlResolver = null;
-                // Load sits outside the try, so malformed XML throws to the caller, the folder
-                // scan included.
+                // Load sits outside the try, so malformed XML throws to the caller; the folder
+                // scan catches it and skips that folder.
                 xml.Load(fs);
                 //声明模板对象
                 SkinEntity skinEntity = new SkinEntity();
