@@ -186,7 +186,7 @@ namespace BeldeRia.Service.Mvc
 			{
 				item = new SyndicationItem();
 				item.Title = new TextSyndicationContent(track.title);
-				item.AddPermalink(new Uri(request.Url.AbsoluteUri + urlHelper.RouteUrl(new { controller = "blog", action = "view", id = track.id.ToString() })));
+				item.AddPermalink(new Uri(request.Url.GetLeftPart(UriPartial.Authority) + urlHelper.RouteUrl(new { controller = "blog", action = "view", id = track.id.ToString() })));
 				item.Authors.Add(new SyndicationPerson((track.site), (track.site), track.siteurl));
 				item.Content = new TextSyndicationContent(track.intro);
 				item.Id = track.id.ToString();
@@ -196,8 +196,12 @@ namespace BeldeRia.Service.Mvc
 			Rss20ItemFormatter formatter = new Rss20ItemFormatter(items[0]);
 			using (MemoryStream ms = new MemoryStream())
 			{
-				XmlWriter xrw = XmlWriter.Create(ms);
-				formatter.WriteTo(xrw);
+				XmlWriter xrw = XmlWriter.Create(ms, new XmlWriterSettings { ConformanceLevel = ConformanceLevel.Fragment });
+				foreach (SyndicationItem entry in items)
+				{
+					formatter = new Rss20ItemFormatter(entry);
+					formatter.WriteTo(xrw);
+				}
 				xrw.Flush();
 				ms.Seek(0, SeekOrigin.Begin);
 				using (StreamReader sr = new StreamReader(ms, Encoding.UTF8))
@@ -265,6 +269,8 @@ namespace BeldeRia.Service.Mvc
 		{
 			Pair<string, DateTime> pair = null;
 			bool isPass = true;
+			lock (trackCache)
+			{
 			try
 			{
 				pair = trackCache.Single<Pair<string, DateTime>>(tc => tc.First == ip);
@@ -279,6 +285,7 @@ namespace BeldeRia.Service.Mvc
 				if (trackCache.Count > 100)
 					trackCache.Clear();
 				trackCache.Add(pair);
+			}
 			}
 			return isPass;
 		}
