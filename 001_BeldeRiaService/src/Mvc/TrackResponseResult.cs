@@ -182,7 +182,7 @@ namespace BeldeRia.Service.Mvc
 			{
 				item = new SyndicationItem();
 				item.Title = new TextSyndicationContent( track.title );
-				item.AddPermalink( new Uri( request.Url.AbsoluteUri + urlHelper.RouteUrl( new { controller = "blog" , action = "view" , id = track.id.ToString() } ) ) );
+				item.AddPermalink( new Uri( request.Url.GetLeftPart( UriPartial.Authority ) + urlHelper.RouteUrl( new { controller = "blog" , action = "view" , id = track.id.ToString() } ) ) );
 				item.Authors.Add( new SyndicationPerson( track.site , track.site , track.siteurl ) );
 				item.Content = new TextSyndicationContent( track.intro );
 				item.Id = track.id.ToString();
@@ -195,8 +195,12 @@ namespace BeldeRia.Service.Mvc
 			var msr = new MemoryStream();
 			// The formatter writes into a memory stream, which is rewound and read back as UTF-8
 			// text.
-			var writer = XmlWriter.Create( msr );
-			formatter.WriteTo( writer );
+			var writer = XmlWriter.Create( msr , new XmlWriterSettings { ConformanceLevel = ConformanceLevel.Fragment } );
+			foreach( var entry in items )
+			{
+				formatter = new Rss20ItemFormatter( entry );
+				formatter.WriteTo( writer );
+			}
 			writer.Flush();
 			msr.Seek( 0 , SeekOrigin.Begin );
 			var readder = new StreamReader( msr , Encoding.UTF8 );
@@ -231,7 +235,7 @@ namespace BeldeRia.Service.Mvc
 				// The channel title and description come from the site configuration and are
 				// HTML-encoded before being written.
 				answerString.AppendLine( string.Format( "<title>{0}</title>" , ( Config.Get( Provider ).title ).HtmlEncode() ) );
-				answerString.AppendFormat( "<link>{0}{1}</link>\r\n" , request.Url.AbsoluteUri , urlHelper.RouteUrl( new { controller = "blog" , action = "track" , id = BlogID.ToString() } ) );
+				answerString.AppendFormat( "<link>{0}{1}</link>\r\n" , request.Url.GetLeftPart( UriPartial.Authority ) , urlHelper.RouteUrl( new { controller = "blog" , action = "track" , id = BlogID.ToString() } ) );
 				answerString.AppendFormat( "<description>{0}</description>\r\n" , ( Config.Get( Provider ).intro ).HtmlEncode() );
 				answerString.AppendLine( "<language>zh-cn</language>" );
 				answerString.AppendLine( CreateAnswerItem( tracks , urlHelper , request ) );
@@ -250,6 +254,8 @@ namespace BeldeRia.Service.Mvc
 		/// </summary>
 		private static bool CheckTrack( string ip )
 		{
+			lock( trackCache )
+			{
 			Pair<string , DateTime> pair = null;
 			bool newTime = true;
 			try
@@ -273,6 +279,7 @@ namespace BeldeRia.Service.Mvc
 				trackCache.Add( pair );
 			}
 			return newTime;
+			}
 		}
 
 		#endregion
