@@ -49,7 +49,7 @@ namespace BeldeRia.Service.Mvc
 			// Closing the reader also closes the file stream.
 			reader.Close();
 
-			skinContent.Replace( "{$skinpath}" , urlHelper.Content( "skins/" + Config.Get( Provider ).skinpath ) );
+			skinContent.Replace( "{$skinpath}" , urlHelper.Content( "/skins/" + Config.Get( Provider ).skinpath ) );
 
 			context.HttpContext.Response.ContentType = "text/xml;charset=utf-8";
 			context.HttpContext.Response.Write( skinContent.ToString() );
