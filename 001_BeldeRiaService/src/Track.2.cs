@@ -15,6 +15,7 @@ namespace BeldeRia.Service
 {
     public static class Track
     {
+        private static readonly object StateLock = new object();
         /// <summary>
         /// 获取引用总数
         /// </summary>
@@ -89,14 +90,18 @@ namespace BeldeRia.Service
         {
             // Order inside the transaction: site counter, blog counter, then the trackback row. A
             // missing blog throws before the row is written.
+            lb_state state = null;
             provider.BeginTransaction();
             try
             {
                 // State.Get returns the shared cached object, so the increment is visible to other
                 // callers as soon as it happens.
-                lb_state state = State.Get(provider);
-                state.tracknum += 1;
-                State.Update(provider, state);
+                state = State.Get(provider);
+                lock (StateLock)
+                {
+                    state.tracknum += 1;
+                    State.Update(provider, state);
+                }
                 lb_blog blog = ProviderManager.Factory.Blog.Get(provider, track.blogid);
                 blog.tracknum += 1;
                 ProviderManager.Factory.Blog.Update(provider, blog);
@@ -106,6 +111,13 @@ namespace BeldeRia.Service
             catch (Exception ex)
             {
                 provider.Rollback();
+                if (state != null)
+                {
+                    lock (StateLock)
+                    {
+                        state.tracknum -= 1;
+                    }
+                }
                 // Rethrown wrapped, with the original as the inner exception, after the rollback.
                 throw new Exception("添加新track信息失败.", ex);
             }
@@ -128,12 +140,16 @@ namespace BeldeRia.Service
         {
             // Decrements the site counter first, then loads the trackback to find its blog. An
             // unknown id fails at that read, and the transaction rolls back.
+            lb_state state = null;
             provider.BeginTransaction();
             try
             {
-                lb_state state = State.Get(provider);
-                state.tracknum -= 1;
-                State.Update(provider, state);
+                state = State.Get(provider);
+                lock (StateLock)
+                {
+                    state.tracknum -= 1;
+                    State.Update(provider, state);
+                }
                 // Must be read before the delete, because its blogid is needed to adjust that
                 // blog's counter.
                 lb_track tr = ProviderManager.Factory.Track.Get(provider, id);
@@ -147,6 +163,13 @@ namespace BeldeRia.Service
             catch (Exception ex)
             {
                 provider.Rollback();
+                if (state != null)
+                {
+                    lock (StateLock)
+                    {
+                        state.tracknum += 1;
+                    }
+                }
                 throw new Exception("删除指定的track失败.", ex);
             }
         }
