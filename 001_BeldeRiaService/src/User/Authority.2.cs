@@ -218,7 +218,7 @@ namespace BeldeRia.Service.User
 				{
 					info.SetValue(this, Convert.ChangeType(value, info.PropertyType), null);
 				}
-				else
+				else if (info.PropertyType == typeof(bool))
 				{
 					info.SetValue(this, false, null);
 				}
