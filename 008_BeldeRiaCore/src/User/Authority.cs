@@ -306,7 +306,7 @@ namespace BeldeRia.Core.User
 				else
 				{
 					value = false;
-					pro.SetValue(this, value, null);
+					if (pro.PropertyType == typeof(bool)) pro.SetValue(this, value, null);
 				}
 			}
 		}
