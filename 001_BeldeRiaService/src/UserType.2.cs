@@ -34,11 +34,16 @@ namespace BeldeRia.Service
 		/// <returns></returns>
 		public static IList<lb_usertype> Get(IDbProvider provider)
 		{
-			if (usertypeList == null)
+			IList<lb_usertype> list = usertypeList;
+			if (list == null)
 			{
-				Load(provider);
+				lock (lockObject)
+				{
+					Load(provider);
+					list = usertypeList;
+				}
 			}
-			return usertypeList;
+			return list;
 		}
 
 		/// <summary>
