@@ -25,8 +25,11 @@ namespace BeldeRia.Core.Service
 
         public static IList<lb_usertype> Get(IDbProvider provider)
         {
-            if (usertypeList == null) Load(provider);
-            return usertypeList;
+            lock (lockObject)
+            {
+                if (usertypeList == null) Load(provider);
+                return usertypeList;
+            }
         }
 
         public static lb_usertype Get(IDbProvider provider, int id)
@@ -73,7 +76,8 @@ namespace BeldeRia.Core.Service
             catch (Exception ex)
             {
                 provider.Rollback();
-                throw new Exception(string.Format("删除用户组{0}失败.",Get(provider,id).name), ex);
+                var usertype = Get(provider, id);
+                throw new Exception(string.Format("删除用户组{0}失败.", usertype != null ? usertype.name : id.ToString()), ex);
             }
             
             Remove();
