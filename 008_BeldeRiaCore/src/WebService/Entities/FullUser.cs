@@ -98,7 +98,7 @@ namespace BeldeRia.Core.WebService.Entities
             lb_user result=base.ToEntity();
             result.userinfo = new lb_userinfo();
             result.userinfo.face = Face;
-            result.userinfo.id = ID;
+            result.userinfo.id = InfoID;
             result.userinfo.lastloginip = LastLoginIp;
             result.userinfo.lastlogintime = LastLoginTime;
             result.userinfo.mail = Mail;
