@@ -168,7 +168,7 @@ namespace BeldeRia.Service.WebService.Entities
             BeldeRia.Entity.lb_user user = base.ToEntity();
             user.userinfo = new BeldeRia.Entity.lb_userinfo();
             user.userinfo.face = this.Face;
-            user.userinfo.id = this.ID;
+            user.userinfo.id = this.InfoID;
             user.userinfo.lastloginip = this.LastLoginIp;
             user.userinfo.lastlogintime = this.LastLoginTime;
             user.userinfo.mail = this.Mail;
