@@ -210,14 +210,14 @@ namespace BeldeRia.Service.WebService.MetaBlog
                             var blog = Blog.Get(provider, blogID);
                             if (blog != null)
                             {
-                                if (post.categories != null)
+                                if (post.categories != null && post.categories.Length > 0)
                                 {
                                     var cates = Category.Get(provider);
                                     var cate = cates.FirstOrDefault(c => c.name == post.categories[0]);
                                     if (cate != null)
                                         blog.categoryid = cate.id;
                                 }
-                                blog.content = post.description;
+                                blog.content = this.RemovePath(provider, post.description);
                                 blog.title = post.title;
 
                                 Blog.Update(provider, blog);
