@@ -73,7 +73,7 @@ namespace BeldeRia.Service.WebService.MetaBlog
 
             StringBuilder replaceText = new StringBuilder(text);
             replaceText.Replace(string.Format("src=\"{0}skins", siteUrl), "src=\"/skins");
-            replaceText.Replace(siteUrl + actionUrl, actionUrl);
+            replaceText.Replace(siteUrl.TrimEnd('/') + actionUrl, actionUrl);
             return replaceText.ToString();
         }
 
@@ -127,7 +127,7 @@ namespace BeldeRia.Service.WebService.MetaBlog
                         lb_blog blog = BeldeRia.Service.Blog.Get(provider, blogId);
                         if (blog != null)
                         {
-                            if (post.categories != null)
+                            if (post.categories != null && post.categories.Length > 0)
                             {
                                 lb_category category = BeldeRia.Service.Category.Get(provider)
                                     .FirstOrDefault(c => c.name == post.categories[0]);
@@ -135,7 +135,7 @@ namespace BeldeRia.Service.WebService.MetaBlog
                                     blog.categoryid = category.id;
                             }
 
-                            blog.content = post.description;
+                            blog.content = RemovePath(provider, post.description);
                             blog.title = post.title;
                             BeldeRia.Service.Blog.Update(provider, blog);
                             return true;
