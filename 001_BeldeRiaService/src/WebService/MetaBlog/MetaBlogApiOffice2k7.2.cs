@@ -120,7 +120,7 @@ namespace BeldeRia.Service.WebService.MetaBlog {
                             var blog = Blog.Get(provider, id);
 
                             if (blog != null) {
-                                if (post.categories != null) {
+                                if (post.categories != null && post.categories.Length > 0) {
                                     var categories = Category.Get(provider);
                                     lb_category category = categories.FirstOrDefault(c => c.name == post.categories[0]);
                                     if (category != null) {
@@ -128,7 +128,7 @@ namespace BeldeRia.Service.WebService.MetaBlog {
                                     }
                                 }
 
-                                blog.content = post.description;
+                                blog.content = RemovePath(provider, post.description);
                                 blog.title = post.title;
 
                                 Blog.Update(provider, blog);
@@ -212,7 +212,7 @@ namespace BeldeRia.Service.WebService.MetaBlog {
                                 int id = ConvertBlogID(postid);
 
                                 var blog = new lb_blog();
-                                if (post.categories != null) {
+                                if (post.categories != null && post.categories.Length > 0) {
                                     var categories = Category.Get(provider);
                                     lb_category category = categories.FirstOrDefault(c => c.name == post.categories[0]);
                                     if (category != null) {
