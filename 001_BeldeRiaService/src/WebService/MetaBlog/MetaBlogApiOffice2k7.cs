@@ -122,13 +122,13 @@ namespace BeldeRia.Service.WebService.MetaBlog
 						lb_blog blog = Blog.Get(provider, blogId);
 						if (blog != null)
 						{
-							if (post.categories != null)
+							if (post.categories != null && post.categories.Length > 0)
 							{
 								lb_category category = Category.Get(provider).FirstOrDefault(c => c.name == post.categories[0]);
 								if (category != null) blog.categoryid = category.id;
 							}
 
-							blog.content = post.description;
+							blog.content = RemovePath(provider, post.description);
 							blog.title = post.title;
 							Blog.Update(provider, blog);
 							return true;
@@ -222,8 +222,8 @@ namespace BeldeRia.Service.WebService.MetaBlog
 							else throw new Exception("请先添加分类.");
 						}
 						blog.posttime = DateTime.Now;
-						blog.intro = post.description;
-						blog.content = post.description;
+						blog.intro = RemovePath(provider, post.description);
+						blog.content = RemovePath(provider, post.description);
 						blog.isshow = true;
 						blog.postuser = user.name;
 						blog.title = post.title;
