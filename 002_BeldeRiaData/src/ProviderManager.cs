@@ -40,7 +40,9 @@ namespace BeldeRia.Data {
             get {
                 if (factory == null) {
                     lock (lockObject) {
-                        LoadFactory();
+                        if (factory == null) {
+                            LoadFactory();
+                        }
                     }
                 }
                 return factory;
