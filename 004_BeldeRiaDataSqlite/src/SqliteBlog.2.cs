@@ -339,7 +339,7 @@ namespace BeldeRia.Data.Sqlite
         public IList<int> GetWriteDays(IDbProvider provider, int year, int month)
         {
             IList<int> intList = new List<int>();
-            string getSql = string.Format("select [id],[posttime] from [lb_blog] where [isshow]=1 and strftime('%Y',[posttime],'localtime')='{0}' and strftime('%m',[posttime],'localtime')='{1:D2}'", year, month);
+            string getSql = string.Format("select [id],[posttime] from [lb_blog] where [isshow]=1 and strftime('%Y',[posttime])='{0}' and strftime('%m',[posttime])='{1:D2}'", year, month);
             using (IDataReader reader = SqliteHelper.Instance.ExecuteDataReader(provider, getSql))
             {
                 while (reader.Read())
