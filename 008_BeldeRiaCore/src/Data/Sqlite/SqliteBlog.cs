@@ -169,11 +169,11 @@ namespace BeldeRia.Core.Data.Sqlite
                 currentPage = 1;
             }
 
-            string whereString = CreateWhereString(selectState);
+            string whereString = CreateWhereStringWithWhere(selectState);
             // Sorting by istop desc puts pinned posts first, followed by the rest by id
-            // descending. For example, pageSize 10 and page 2 give limit 10,10. The state
-            // conditions follow a fixed where keyword.
-            string sql = string.Format("select * from [lb_blog] where {0} order by [istop] desc, [id] desc limit {1},{2}", whereString, (currentPage - 1) * pageSize, pageSize);
+            // descending. For example, pageSize 10 and page 2 give limit 10,10. The where
+            // keyword is added only when there are state conditions.
+            string sql = string.Format("select * from [lb_blog] {0} order by [istop] desc, [id] desc limit {1},{2}", whereString, (currentPage - 1) * pageSize, pageSize);
             using (IDataReader reader = SqliteHelper.Instance.ExecuteDataReader(provider, sql))
             {
                 return SqliteHelper.Instance.ConvertToList<lb_blog>(reader);
@@ -310,10 +310,10 @@ namespace BeldeRia.Core.Data.Sqlite
             // 存储结果
             IList<int> result = new List<int>();
 
-            // Only shown posts count. strftime with localtime shifts the stored time to local time
-            // before taking year and month. {1:D2} pads the month to two digits, so 3 becomes 03
+            // Only shown posts count. strftime takes year and month from the stored time as it
+            // is. {1:D2} pads the month to two digits, so 3 becomes 03
             // to match what %m produces.
-            string sql = string.Format("select [id],[posttime] from [lb_blog] where [isshow]=1 and strftime('%Y',[posttime],'localtime')='{0}' and strftime('%m',[posttime],'localtime')='{1:D2}'", year, month);
+            string sql = string.Format("select [id],[posttime] from [lb_blog] where [isshow]=1 and strftime('%Y',[posttime])='{0}' and strftime('%m',[posttime])='{1:D2}'", year, month);
             using (IDataReader reader = SqliteHelper.Instance.ExecuteDataReader(provider, sql))
             {
                 while (reader.Read())
