@@ -59,7 +59,7 @@ namespace BeldeRia.Data.Sqlite
         public int ExecuteNonQuery(IDbProvider provider, string sqlString)
         {
             // Delegates to the params overload, passing null as the parameter array.
-            return ExecuteNonQuery(provider, sqlString, null);
+            return ExecuteNonQuery(provider, sqlString, new IDataParameter[0]);
         }
 
         /// <summary>
@@ -93,7 +93,7 @@ namespace BeldeRia.Data.Sqlite
         /// <returns>第一行第一列的值</returns>
         public object ExecuteScalar(IDbProvider provider, string sqlString)
         {
-            return ExecuteScalar(provider, sqlString, null);
+            return ExecuteScalar(provider, sqlString, new IDataParameter[0]);
         }
 
         /// <summary>
@@ -122,7 +122,7 @@ namespace BeldeRia.Data.Sqlite
         /// <returns>数据结果集</returns>
         public IDataReader ExecuteDataReader(IDbProvider provider, string sqlString)
         {
-            return ExecuteDataReader(provider, sqlString, null);
+            return ExecuteDataReader(provider, sqlString, new IDataParameter[0]);
         }
 
         /// <summary>
@@ -152,7 +152,7 @@ namespace BeldeRia.Data.Sqlite
         /// <returns>数据结果集</returns>
         public DataTable ExecuteDataTable(IDbProvider provider, string sqlString)
         {
-            return ExecuteDataTable(provider, sqlString, null);
+            return ExecuteDataTable(provider, sqlString, new IDataParameter[0]);
         }
 
         /// <summary>
@@ -661,13 +661,13 @@ namespace BeldeRia.Data.Sqlite
                     result = DbType.Binary;
                     break;
                 case DataType.Int:
-                    result = DbType.Int16;
+                    result = DbType.Int32;
                     break;
                 case DataType.Int32:
                     result = DbType.Int32;
                     break;
                 case DataType.Long:
-                    result = DbType.Int16;
+                    result = DbType.Int64;
                     break;
                 case DataType.Int64:
                     result = DbType.Int64;
@@ -688,7 +688,7 @@ namespace BeldeRia.Data.Sqlite
                     result = DbType.UInt16;
                     break;
                 case DataType.UInt:
-                    result = DbType.UInt16;
+                    result = DbType.UInt32;
                     break;
                 case DataType.Varchar:
                     result = DbType.String;
@@ -714,7 +714,7 @@ namespace BeldeRia.Data.Sqlite
 
             // Convert.ChangeType converts through IConvertible. For example, a 64-bit 5 becomes
             // int 5, while a value outside the target range throws OverflowException.
-            return Convert.ChangeType(value, type);
+            return Convert.ChangeType(value, Nullable.GetUnderlyingType(type) ?? type);
         }
 
         /// <summary>
