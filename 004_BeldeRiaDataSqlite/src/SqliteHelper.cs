@@ -64,7 +64,7 @@ namespace BeldeRia.Data.Sqlite {
             // Clearing is needed because the provider's command object is shared; otherwise
             // parameters from an earlier insert or update would stay attached.
             provider.Command.Parameters.Clear();
-            provider.Command.Parameters.AddRange(sqlParas);
+            if (sqlParas != null) provider.Command.Parameters.AddRange(sqlParas);
             provider.AddQuery();
 
             // Returns the affected-row count reported by the driver.
@@ -86,7 +86,7 @@ namespace BeldeRia.Data.Sqlite {
             provider.Command.CommandText = sqlString;
 
             provider.Command.Parameters.Clear();
-            provider.Command.Parameters.AddRange(sqlParas);
+            if (sqlParas != null) provider.Command.Parameters.AddRange(sqlParas);
             provider.AddQuery();
 
             // Returns the first column of the first row, for example the single value of a
@@ -109,7 +109,7 @@ namespace BeldeRia.Data.Sqlite {
             provider.Command.CommandText = sqlString;
 
             provider.Command.Parameters.Clear();
-            provider.Command.Parameters.AddRange(sqlParas);
+            if (sqlParas != null) provider.Command.Parameters.AddRange(sqlParas);
             provider.AddQuery();
 
             // The reader stays tied to the shared command; the table classes dispose it in using
@@ -132,7 +132,7 @@ namespace BeldeRia.Data.Sqlite {
             provider.Command.CommandText = sqlString;
 
             provider.Command.Parameters.Clear();
-            provider.Command.Parameters.AddRange(sqlParas);
+            if (sqlParas != null) provider.Command.Parameters.AddRange(sqlParas);
 
             DataSet dataSet = new DataSet();
             // The adapter was built around the same command, so Fill runs the text and parameters
@@ -550,7 +550,7 @@ namespace BeldeRia.Data.Sqlite {
                     st = DbType.Int32;
                     break;
                 case DataType.LongInteger:
-                    st = DbType.Int16;
+                    st = DbType.Int64;
                     break;
                 case DataType.LongInt64:
                     st = DbType.Int64;
