@@ -10,6 +10,7 @@
 using System;
 using System.Data;
 using System.Collections.Generic;
+using System.Globalization;
 
 using BeldeRia.Entity;
 using BeldeRia.Entity.Reflection;
@@ -84,9 +85,9 @@ namespace BeldeRia.Data.Sqlite
         /// <param name="endTime">结束时间</param>
         public void DeleteFromDateTime(IDbProvider provider, DateTime startTime, DateTime endTime)
         {
-            // Both dates enter the SQL as text from the current culture's default DateTime format
+            // Both dates enter the SQL as sortable ISO text, independent of the current culture,
             // and are compared with [time] as written; between includes both endpoints.
-            string sql = string.Format("delete from [lb_log] where [time] between '{0}' and '{1}'", startTime, endTime);
+            string sql = string.Format(CultureInfo.InvariantCulture, "delete from [lb_log] where [time] between '{0:yyyy-MM-dd HH:mm:ss.FFFFFFF}' and '{1:yyyy-MM-dd HH:mm:ss.FFFFFFF}'", startTime, endTime);
             SqliteHelper.Instance.ExecuteNonQuery(provider, sql);
         }
 
@@ -98,7 +99,7 @@ namespace BeldeRia.Data.Sqlite
         public void DeleteFromDateTime(IDbProvider provider, DateTime endTime)
         {
             // Strict less-than, so rows whose [time] equals endTime are kept.
-            string sql = string.Format("delete from [lb_log] where [time] < '{0}'", endTime);
+            string sql = string.Format(CultureInfo.InvariantCulture, "delete from [lb_log] where [time] < '{0:yyyy-MM-dd HH:mm:ss.FFFFFFF}'", endTime);
             SqliteHelper.Instance.ExecuteNonQuery(provider, sql);
         }
 
