@@ -48,16 +48,18 @@ namespace BeldeRia.Data.Sqlite
         {
             // between includes both ends, so entries at exactly startTime or endTime are deleted
             // too.
-            string sql = string.Format("delete from [lb_log] where [time] between '{0}' and '{1}'", startTime, endTime);
-            SqliteHelper.Instance.ExecuteNonQuery(provider, sql);
+            string sql = "delete from [lb_log] where [time] between @startTime and @endTime";
+            IDataParameter[] p = new IDataParameter[] { new SQLiteParameter("@startTime", startTime), new SQLiteParameter("@endTime", endTime) };
+            SqliteHelper.Instance.ExecuteNonQuery(provider, sql, p);
         }
 
         public void DeleteFromDateTime(IDbProvider provider, DateTime endTime)
         {
             // Only entries strictly before endTime are removed, so an entry at exactly endTime
             // stays.
-            string sql = string.Format("delete from [lb_log] where [time] < '{0}'", endTime);
-            SqliteHelper.Instance.ExecuteNonQuery(provider, sql);
+            string sql = "delete from [lb_log] where [time] < @endTime";
+            IDataParameter[] p = new IDataParameter[] { new SQLiteParameter("@endTime", endTime) };
+            SqliteHelper.Instance.ExecuteNonQuery(provider, sql, p);
         }
 
         public lb_log Get(IDbProvider provider, int id)
