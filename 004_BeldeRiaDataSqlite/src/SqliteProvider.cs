@@ -123,14 +123,18 @@ namespace BeldeRia.Data.Sqlite {
         public void Close() {
             if (connection != null) {
                 //提交事务
-                try {
-                    // Commit runs only when a connection was created; if it throws, the
-                    // transaction is rolled back and the exception rethrown before the connection
-                    // is closed.
-                    transaction.Commit();
-                } catch {
-                    transaction.Rollback();
-                    throw;
+                if (transaction != null) {
+                    try {
+                        // Commit runs only when a connection was created; if it throws, the
+                        // transaction is rolled back and the exception rethrown before the connection
+                        // is closed.
+                        transaction.Commit();
+                    } catch {
+                        transaction.Rollback();
+                        throw;
+                    } finally {
+                        transaction = null;
+                    }
                 }
 
                 //关闭旧连接
@@ -141,21 +145,23 @@ namespace BeldeRia.Data.Sqlite {
         /// 释放对象
         /// </summary>
         public void Dispose() {
-            //如果没有关闭，先关闭上一次的连接
-            Close();
+            try {
+                //如果没有关闭，先关闭上一次的连接
+                Close();
+            } finally {
+                //释放对象
+                if (command != null) command.Dispose();
+                // Fields are cleared afterwards so the same instance lazily rebuilds connection
+                // string, connection, command and transaction on its next use.
+                if (connection != null) connection.Dispose();
 
-            //释放对象
-            if (command != null) command.Dispose();
-            // Fields are cleared afterwards so the same instance lazily rebuilds connection
-            // string, connection, command and transaction on its next use.
-            if (connection != null) connection.Dispose();
-
-            //赋空
-            connectionString = null;
-            connection = null;
-            command = null;
-            dataAdapeter = null;
-            transaction = null;
+                //赋空
+                connectionString = null;
+                connection = null;
+                command = null;
+                dataAdapeter = null;
+                transaction = null;
+            }
         }
         #endregion
 
@@ -164,8 +170,8 @@ namespace BeldeRia.Data.Sqlite {
         /// 获取是否包含在事务中
         /// </summary>
         public bool IsInTracsaction {
-            // True whenever a connection exists since the last Dispose, because the transaction is
-            // begun at the same moment as the connection.
+            // True from the moment the connection is created until Close commits or rolls back the
+            // transaction, because the transaction is begun at the same moment as the connection.
             get { return transaction != null; }
         }
         /// <summary>
