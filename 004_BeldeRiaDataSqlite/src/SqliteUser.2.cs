@@ -257,19 +257,19 @@ namespace BeldeRia.Data.Sqlite
 
                     user.userinfo = new lb_userinfo();
                     user.userinfo.answer = Convert.ToString(reader["answer"]);
-                    user.userinfo.birthday = Convert.ToDateTime(reader["birthday"]);
+                    user.userinfo.birthday = Convert.IsDBNull(reader["birthday"]) ? default(DateTime) : Convert.ToDateTime(reader["birthday"]);
                     user.userinfo.face = Convert.ToString(reader["face"]);
-                    user.userinfo.id = Convert.ToInt32(reader["infoid"]);
+                    user.userinfo.id = Convert.IsDBNull(reader["infoid"]) ? 0 : Convert.ToInt32(reader["infoid"]);
                     user.userinfo.lastloginip = Convert.ToString(reader["lastloginip"]);
-                    user.userinfo.lastlogintime = Convert.ToDateTime(reader["lastlogintime"]);
+                    user.userinfo.lastlogintime = Convert.IsDBNull(reader["lastlogintime"]) ? default(DateTime) : Convert.ToDateTime(reader["lastlogintime"]);
                     user.userinfo.mail = Convert.ToString(reader["mail"]);
                     user.userinfo.nickname = Convert.ToString(reader["nickname"]);
                     user.userinfo.question = Convert.ToString(reader["question"]);
                     user.userinfo.regip = Convert.ToString(reader["regip"]);
-                    user.userinfo.regtime = Convert.ToDateTime(reader["regtime"]);
-                    user.userinfo.sex = Convert.ToInt16(reader["sex"]);
+                    user.userinfo.regtime = Convert.IsDBNull(reader["regtime"]) ? default(DateTime) : Convert.ToDateTime(reader["regtime"]);
+                    user.userinfo.sex = Convert.IsDBNull(reader["sex"]) ? (short)0 : Convert.ToInt16(reader["sex"]);
                     user.userinfo.signature = Convert.ToString(reader["signature"]);
-                    user.userinfo.userid = Convert.ToInt32(reader["userid"]);
+                    user.userinfo.userid = Convert.IsDBNull(reader["userid"]) ? 0 : Convert.ToInt32(reader["userid"]);
                     lstUser.Add(user);
                 }
                 return lstUser;
