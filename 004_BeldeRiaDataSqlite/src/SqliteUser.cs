@@ -165,9 +165,9 @@ namespace BeldeRia.Data.Sqlite
                 IList<lb_user> result = new List<lb_user>();
 
                 lb_user lb = null;
-                // Every row read here needs a matching lb_userinfo row. The left join leaves NULLs
-                // for users without one, and the Convert.ToDateTime and Convert.ToInt32 calls
-                // below do not accept NULL values.
+                // The left join leaves NULLs for users without a matching lb_userinfo row. The
+                // Convert.ToDateTime and Convert.ToInt32 calls below do not accept NULL values, so
+                // such users keep an empty profile object.
                 while (reader.Read())
                 {
                     lb = new lb_user();
@@ -176,9 +176,10 @@ namespace BeldeRia.Data.Sqlite
                     lb.password = Convert.ToString(reader["password"]);
                     lb.postnum = Convert.ToInt32(reader["postnum"]);
                     lb.typeid = Convert.ToInt32(reader["typeid"]);
-                    // A profile object is created for every user and filled from the joined
-                    // columns, so callers can read lb.userinfo without a null check.
+                    // A profile object is created for every user, so callers can read lb.userinfo
+                    // without a null check. It is filled from the joined columns when a row exists.
                     lb.userinfo = new lb_userinfo();
+                    if (reader["infoid"] is DBNull) { result.Add(lb); continue; }
                     lb.userinfo.answer = Convert.ToString(reader["answer"]);
                     lb.userinfo.birthday = Convert.ToDateTime(reader["birthday"]);
                     lb.userinfo.face = Convert.ToString(reader["face"]);
