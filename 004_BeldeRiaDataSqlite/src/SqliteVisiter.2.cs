@@ -8,6 +8,7 @@
 using System;
 using System.Data;
 using System.Collections.Generic;
+using System.Globalization;
 
 using BeldeRia.Entity;
 using BeldeRia.Entity.Reflection;
@@ -67,8 +68,8 @@ namespace BeldeRia.Data.Sqlite
         public void Delete(IDbProvider provider, DateTime startTime, DateTime endTime)
         {
             // The range applies to [posttime] and includes both endpoints; both dates are written
-            // into the SQL with the current culture's default DateTime text.
-            string sql = string.Format("delete from [lb_visiter] where [posttime] between '{0}' and '{1}'", startTime, endTime);
+            // into the SQL as culture-invariant ISO 8601 text.
+            string sql = string.Format("delete from [lb_visiter] where [posttime] between '{0}' and '{1}'", startTime.ToString("yyyy-MM-dd HH:mm:ss.FFFFFFF", CultureInfo.InvariantCulture), endTime.ToString("yyyy-MM-dd HH:mm:ss.FFFFFFF", CultureInfo.InvariantCulture));
             SqliteHelper.Instance.ExecuteNonQuery(provider, sql);
         }
 
