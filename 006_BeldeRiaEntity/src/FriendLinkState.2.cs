@@ -67,7 +67,7 @@ namespace BeldeRia.Entity
             //
             // 状态符合
             //
-            if ((state & testState) == state)
+            if ((state & testState) == testState)
             {
                 return true;
             }
@@ -89,7 +89,7 @@ namespace BeldeRia.Entity
             //
             // 无状态
             //
-            if (state.Test(FriendLinkState.None))
+            if (state == FriendLinkState.None)
             {
                 return innerWhere;
             }
