@@ -74,7 +74,15 @@ namespace BeldeRia.Utility
             objMsg.BodyEncoding = Encoding.Default;
 
             smtpClient.Credentials = nc;
-            smtpClient.SendAsync(objMsg, null);
+            try
+            {
+                smtpClient.Send(objMsg);
+            }
+            finally
+            {
+                objMsg.Dispose();
+                smtpClient.Dispose();
+            }
         }
     }
 }
