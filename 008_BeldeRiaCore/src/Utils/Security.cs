@@ -30,8 +30,8 @@ namespace BeldeRia.Core.Utils
             key = key.Substring(0, 8);
             IV = IV.Substring(0, 8);
             SymmetricAlgorithm sa = new DESCryptoServiceProvider();
-            sa.Key = System.Text.Encoding.UTF8.GetBytes(key);
-            sa.IV = System.Text.Encoding.UTF8.GetBytes(IV);
+            sa.Key = System.Text.Encoding.UTF8.GetBytes(key).Take(8).ToArray();
+            sa.IV = System.Text.Encoding.UTF8.GetBytes(IV).Take(8).ToArray();
             ICryptoTransform ct = sa.CreateEncryptor();
 
             byte[] bytIn = System.Text.Encoding.UTF8.GetBytes(originalValue);
@@ -67,8 +67,8 @@ namespace BeldeRia.Core.Utils
             key = key.Substring(0, 8);
             IV = IV.Substring(0, 8);
             SymmetricAlgorithm sa = new DESCryptoServiceProvider();
-            sa.Key = System.Text.Encoding.UTF8.GetBytes(key);
-            sa.IV = System.Text.Encoding.UTF8.GetBytes(IV);
+            sa.Key = System.Text.Encoding.UTF8.GetBytes(key).Take(8).ToArray();
+            sa.IV = System.Text.Encoding.UTF8.GetBytes(IV).Take(8).ToArray();
             ICryptoTransform ct = sa.CreateEncryptor();
 
             MemoryStream ms = new MemoryStream();
@@ -105,8 +105,8 @@ namespace BeldeRia.Core.Utils
             key = key.Substring(0, 8);
             IV = IV.Substring(0, 8);
             SymmetricAlgorithm sa = new DESCryptoServiceProvider();
-            sa.Key = System.Text.Encoding.UTF8.GetBytes(key);
-            sa.IV = System.Text.Encoding.UTF8.GetBytes(IV);
+            sa.Key = System.Text.Encoding.UTF8.GetBytes(key).Take(8).ToArray();
+            sa.IV = System.Text.Encoding.UTF8.GetBytes(IV).Take(8).ToArray();
             ICryptoTransform ct = sa.CreateDecryptor();
 
             byte[] byt = Convert.FromBase64String(encryptedValue);
@@ -142,8 +142,8 @@ namespace BeldeRia.Core.Utils
             key = key.Substring(0, 8);
             IV = IV.Substring(0, 8);
             SymmetricAlgorithm sa = new DESCryptoServiceProvider();
-            sa.Key = System.Text.Encoding.UTF8.GetBytes(key);
-            sa.IV = System.Text.Encoding.UTF8.GetBytes(IV);
+            sa.Key = System.Text.Encoding.UTF8.GetBytes(key).Take(8).ToArray();
+            sa.IV = System.Text.Encoding.UTF8.GetBytes(IV).Take(8).ToArray();
             ICryptoTransform ct = sa.CreateDecryptor();
 
             MemoryStream ms = new MemoryStream();
