@@ -14,12 +14,12 @@ namespace BeldeRia.Utility
     {
         public static string UrlEncode(this string s)
         {
-            return HttpContext.Current.Server.HtmlEncode(s);
+            return HttpContext.Current.Server.UrlEncode(s);
         }
 
         public static string UrlDecode(this string s)
         {
-            return HttpContext.Current.Server.HtmlDecode(s);
+            return HttpContext.Current.Server.UrlDecode(s);
         }
 
         public static string HtmlEncode(this string s)
@@ -45,7 +45,8 @@ namespace BeldeRia.Utility
 
         public static int ToInt32(this string s, int defaultvalue)
         {
-            int.TryParse(s, out defaultvalue);
+            int result;
+            if (int.TryParse(s, out result)) return result;
             return defaultvalue;
         }
 
@@ -100,7 +101,13 @@ namespace BeldeRia.Utility
         public static string ToSafeHtml(this string s)
         {
             s = Regex.Replace(s, "<\\s*(\\/?)\\s*(script|i?frame|style|html|body|title|link|meta|object|\\?|\\%)([^>]*?)>", string.Empty, RegexOptions.IgnoreCase);
-            s = Regex.Replace(s, "(<[^>]*)on[a-zA-Z]+\\s*=([^>]*>)", @"$1>", RegexOptions.IgnoreCase);
+            string prev;
+            do
+            {
+                prev = s;
+                s = Regex.Replace(s, "(<[^>]*?)(?<=[\\s/\"'])on[a-zA-Z]+\\s*=\\s*(\"[^\"]*\"|'[^']*'|[^\\s>]*)", "$1", RegexOptions.IgnoreCase);
+                s = Regex.Replace(s, "(<[^>]*?)(java|vb)\\s*script\\s*:", "$1", RegexOptions.IgnoreCase);
+            } while (s != prev);
             return s;
         }
 
@@ -112,7 +119,7 @@ namespace BeldeRia.Utility
         public static string ToFullUrl(this string s)
         {
             s = s.Replace('\\', '/');
-            if (s[s.Length - 1] == '/') s = s.Substring(0, s.Length - 1);
+            if (s.Length > 0 && s[s.Length - 1] == '/') s = s.Substring(0, s.Length - 1);
             if (!s.StartsWith("http://") && !s.StartsWith("https://"))
             {
                 s = "http://" + s;
