@@ -22,7 +22,8 @@ namespace BeldeRia.Core.Data {
             get {
                 if (factory == null) {
                     lock (lockObject) {
-                        LoadFactory();
+                        if (factory == null)
+                            LoadFactory();
                     }
                 }
                 return factory;
