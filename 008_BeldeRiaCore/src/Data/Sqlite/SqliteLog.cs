@@ -9,6 +9,7 @@ namespace BeldeRia.Core.Data.Sqlite
     using System;
     using System.Collections.Generic;
     using System.Data;
+    using System.Globalization;
 
     using BeldeRia.Core.Entities;
 
@@ -43,16 +44,16 @@ namespace BeldeRia.Core.Data.Sqlite
         public void DeleteFromDateTime(IDbProvider provider, DateTime startTime, DateTime endTime)
         {
             // BETWEEN includes both ends. Each DateTime is written into a quoted literal in
-            // string.Format's default text form, so matching depends on [time] being stored in
+            // invariant ISO text form, so matching depends on [time] being stored in
             // text that compares the same way.
-            string sql = string.Format("delete from [lb_log] where [time] between '{0}' and '{1}'", startTime, endTime);
+            string sql = string.Format(CultureInfo.InvariantCulture, "delete from [lb_log] where [time] between '{0:yyyy-MM-dd HH:mm:ss.FFFFFFF}' and '{1:yyyy-MM-dd HH:mm:ss.FFFFFFF}'", startTime, endTime);
             SqliteHelper.Instance.ExecuteNonQuery(provider, sql);
         }
 
         public void DeleteFromDateTime(IDbProvider provider, DateTime endTime)
         {
             // The comparison is strict, so an entry stamped exactly at endTime is kept.
-            string sql = string.Format("delete from [lb_log] where [time] < '{0}'", endTime);
+            string sql = string.Format(CultureInfo.InvariantCulture, "delete from [lb_log] where [time] < '{0:yyyy-MM-dd HH:mm:ss.FFFFFFF}'", endTime);
             SqliteHelper.Instance.ExecuteNonQuery(provider, sql);
         }
 
