@@ -101,13 +101,19 @@ namespace BeldeRia.Core.Data.Sqlite {
 		public void Close() {
 			if (connection != null && connection.State == ConnectionState.Open) {
 				try {
-					transaction.Commit();
+					if (transaction != null) {
+						transaction.Commit();
+					}
 				} catch {
 					transaction.Rollback();
 					throw;
+				} finally {
+					if (transaction != null) {
+						transaction.Dispose();
+						transaction = null;
+					}
+					connection.Close();
 				}
-				transaction.Dispose();
-				connection.Close();
 			}
 		}
 		/// <summary>
