@@ -8,7 +8,7 @@ namespace BeldeRia.Core.Entities
     {
         public static bool Test(this FriendLinkState state, FriendLinkState testState)
         {
-            if ((state & testState) == state)
+            if (testState == FriendLinkState.None ? state == FriendLinkState.None : (state & testState) == testState)
             {
                 return true;
             }
