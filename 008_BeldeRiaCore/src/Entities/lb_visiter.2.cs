@@ -81,7 +81,7 @@ namespace BeldeRia.Core.Entities
             set;
         }
 
-        [Column("os",
+        [Column("urlfrom",
         DataType = DataType.VarChar,
         Length = 2000
         )]        
