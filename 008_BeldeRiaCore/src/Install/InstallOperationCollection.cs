@@ -48,7 +48,8 @@ namespace BeldeRia.Core.Install
         public virtual void Run()
         {
             Finished = 0;
-            var context = new OperationContext();
+            using (var context = new OperationContext())
+            {
             foreach (var operation in this)
             {
                 Current = operation;
@@ -63,6 +64,7 @@ namespace BeldeRia.Core.Install
                     Finished++;
                     OnRuned(new InstallRunningArgs(Current, this.Count, Finished));
                 }
+            }
             }
         }
         #endregion
