@@ -45,8 +45,8 @@ namespace BeldeRia.Core.Install.Operations
                 {
                     if (!path.EndsWith("\\"))
                         path += "\\";
-                    path += "test.txt";
-                    using (var fs = File.Create(path)) { }
+                    path += "test" + Guid.NewGuid().ToString("N") + ".txt";
+                    using (var fs = new FileStream(path, FileMode.CreateNew, FileAccess.Write)) { }
                     File.Delete(path);
                 }
                 else
