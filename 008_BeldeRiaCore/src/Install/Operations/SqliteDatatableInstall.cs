@@ -46,6 +46,14 @@ namespace BeldeRia.Core.Install.Operations
             catch (Exception ex)
             {
                 errors.Add(ex.Message);
+                try
+                {
+                    context.DbProvider.Close();
+                }
+                catch (Exception closeEx)
+                {
+                    errors.Add(closeEx.Message);
+                }
             }
 
             return new OperationResult(errors.Count > 0 ? false : true, errors);
