@@ -26,8 +26,9 @@ namespace BeldeRia.Core.Mvc
                 {
                     if (currentViewEngine == null)
                     {
-                        currentViewEngine = new AdminViewEngine();
-                        adminViewEngineCollection.Add(currentViewEngine);
+                        AdminViewEngine engine = new AdminViewEngine();
+                        adminViewEngineCollection.Add(engine);
+                        currentViewEngine = engine;
                     }
                 }
             }
