@@ -47,6 +47,10 @@ namespace BeldeRia.Core.Mvc
             : base()
         {
             ViewData["starttime"] = DateTime.Now;;
+        }
+
+        static BaseController()
+        {
             XmlConfigurator.ConfigureAndWatch(new FileInfo(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile));//启用log4net实时读取配置文件.
         }
         #endregion Constructors
