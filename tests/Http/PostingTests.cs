@@ -32,6 +32,7 @@ namespace BeldeRia.Tests.Http
             Assert.Equal("{\"isexist\":true}", site.Admin.Post("/blog/blogurlisexist", "url", "pinned-post").Text);
             Assert.Equal("{\"isexist\":false}", site.Admin.Post("/blog/blogurlisexist", "url", "free-url").Text);
             Assert.Equal("您提交的数据错误", site.Admin.Post("/blog/post", "title", "重复", "intro", "i", "content", "c", "come", "c", "comeurl", "u", "category", "1", "url", "pinned-post").Message);
+            Assert.Contains("日志别名格式错误", site.Admin.Post("/blog/post", "title", "坏别名", "intro", "i", "content", "c", "come", "c", "comeurl", "u", "category", "1", "url", "bad alias/x").Text);
         }
 
         [Fact]

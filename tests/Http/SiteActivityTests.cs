@@ -45,6 +45,7 @@ namespace BeldeRia.Tests.Http
             int locked = site.Write("锁定", "locked", "islock", "true");
             Browser guest = site.Site.NewBrowser();
             Assert.Equal("提交评论成功.", guest.Post("/blog/commentpost/" + id, "username", "路人甲", "code", guest.Captcha(), "content", "说 badword 了 <i>斜体</i>").Message);
+            guest.Captcha();
             Assert.Equal("验证码错误", guest.Post("/blog/commentpost/" + id, "username", "路人甲", "code", "wrong", "content", "x").Message);
             Assert.Equal("无法评论该日志", guest.Post("/blog/commentpost/" + locked, "username", "路人甲", "code", guest.Captcha(), "content", "x").Message);
             Assert.Equal("您无权使用该用户名.", guest.Post("/blog/commentpost/" + id, "username", "admin", "code", guest.Captcha(), "content", "x").Message);
@@ -69,6 +70,9 @@ namespace BeldeRia.Tests.Http
         {
             Browser guest = site.Site.NewBrowser();
             Assert.Equal("申请提交成功", guest.Post("/blog/linkpost", "linkname", "友站甲", "linkurl", "http://friend-a.example/", "linkimage", "", "code", guest.Captcha()).Message);
+            // a solved captcha is used up
+            Assert.Equal("验证码过期", guest.Post("/blog/linkpost", "linkname", "友站乙", "linkurl", "http://friend-b.example/", "linkimage", "", "code", "abc12").Message);
+            guest.Captcha();
             Assert.Equal("验证码错误", guest.Post("/blog/linkpost", "linkname", "友站乙", "linkurl", "http://friend-b.example/", "linkimage", "", "code", "wrong").Message);
             Assert.DoesNotContain("friend-a.example", guest.Get("/blog/link").Text);
 

@@ -53,7 +53,7 @@ namespace BeldeRia.Core.Mvc.Controllers
         public ActionResult Archive(int? year, int? month, int? day, int? page)
         {
             year = new int?((year == null) ? DateTime.Now.Year : year.Value);
-            month = new int?((month == null) ? 1 : month.Value);
+            month = new int?((month == null) ? 0 : month.Value);
             page = new int?((page == null) ? 1 : page.Value);
             day = new int?((day == null) ? 0 : day.Value);
             try
@@ -182,6 +182,7 @@ namespace BeldeRia.Core.Mvc.Controllers
                 return base.Message("验证码错误", "验证码输入错误,请返回重新上输入.", MessageIcon.Error);
             }
             base.Response.Cookies.Remove(WebConfig.PrefixKey + "CheckCode");
+            base.Response.Cookies.Add(new HttpCookie(WebConfig.PrefixKey + "CheckCode") { Expires = DateTime.Now.AddDays(-1.0) });
             username = username.Trim();
             checkCode = checkCode.Trim();
             lb_blog blog = Service.Blog.Get(Provider, id.Value);
@@ -241,7 +242,7 @@ namespace BeldeRia.Core.Mvc.Controllers
             {
                 return base.Message("您的评论内容太长", "您提交的评论内容超过系统的限制.", MessageIcon.Error);
             }
-            string[] strArray = Service.Config.Get(Provider).badchars.Split(new char[] { '|' });
+            string[] strArray = Service.Config.Get(Provider).badchars.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
             StringBuilder builder = new StringBuilder(comment.content);
             foreach (string str3 in strArray)
             {
@@ -391,7 +392,7 @@ namespace BeldeRia.Core.Mvc.Controllers
             }
             if (!string.IsNullOrEmpty(url))
             {
-                if (!Regex.IsMatch(url, "[a-z|A-Z|0-9|-|_]{1,150}", RegexOptions.IgnoreCase))
+                if (!Regex.IsMatch(url, "^[a-zA-Z0-9_-]{1,150}\\z", RegexOptions.IgnoreCase))
                 {
                     str3 = str3 + "日志别名格式错误，只能使用字母、数字、-连字符、_下划线,不超过150个字符.<br />";
                 }
@@ -583,6 +584,7 @@ namespace BeldeRia.Core.Mvc.Controllers
                 return base.Message("验证码错误", "验证码输入错误,请返回重新上输入.", MessageIcon.Error);
             }
             base.Response.Cookies.Remove(WebConfig.PrefixKey + "CheckCode");
+            base.Response.Cookies.Add(new HttpCookie(WebConfig.PrefixKey + "CheckCode") { Expires = DateTime.Now.AddDays(-1.0) });
             lb_friendlink entity = new lb_friendlink();
             entity.name = str;
             entity.url = str2;
@@ -693,7 +695,7 @@ namespace BeldeRia.Core.Mvc.Controllers
             }
             if (!string.IsNullOrEmpty(url))
             {
-                if (!Regex.IsMatch(url, "[a-z|A-Z|0-9|-|_]{1,150}", RegexOptions.IgnoreCase))
+                if (!Regex.IsMatch(url, "^[a-zA-Z0-9_-]{1,150}\\z", RegexOptions.IgnoreCase))
                 {
                     str3 = str3 + "日志别名格式错误，只能使用字母、数字、-连字符、_下划线,不超过150个字符.<br />";
                 }
