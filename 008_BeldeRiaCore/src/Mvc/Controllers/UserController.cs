@@ -80,7 +80,7 @@ namespace BeldeRia.Core.Mvc.Controllers
                     time = time.AddYears(1);
                     break;
                 default: //永久的
-                    time = DateTime.MaxValue;
+                    time = time.AddYears(100);
                     break;
             }
 
@@ -100,15 +100,16 @@ namespace BeldeRia.Core.Mvc.Controllers
             #endregion
 
             this.Response.Cookies.Remove(WebConfig.PrefixKey + "CheckCode"); //移除验证码.
+            this.Response.Cookies.Add(new HttpCookie(WebConfig.PrefixKey + "CheckCode") { Expires = DateTime.Now.AddDays(-1) });
             
             bool login = false;
             if (time != DateTime.MaxValue && time != DateTime.MinValue)
             {
-                login = Membership.Login(username, password, time);
+                login = Membership.Login(username.HtmlEncode(), password, time);
             }
             else
             {
-                login = Membership.Login(username, password);
+                login = Membership.Login(username.HtmlEncode(), password);
             }
 
             if (!login)
@@ -343,16 +344,17 @@ namespace BeldeRia.Core.Mvc.Controllers
             #endregion
 
             this.Response.Cookies.Remove(WebConfig.PrefixKey + "CheckCode"); //移除验证码.
+            this.Response.Cookies.Add(new HttpCookie(WebConfig.PrefixKey + "CheckCode") { Expires = DateTime.Now.AddDays(-1) });
 
             //判断是否该用户是否存在.
-            lb_user luser = BeldeRia.Core.Service.BlogUser.Get(this.Provider, username);
+            lb_user luser = BeldeRia.Core.Service.BlogUser.Get(this.Provider, username.HtmlEncode());
             if (luser != null)
             {//存在同名.
                 return this.Message("该用户名不能注册", "对不起,该用户名已经被占用,请更换用户名后再次注册.", MessageIcon.Error);
             }
 
             //判断是否是不允许注册的用户.
-            if (Config.Get(this.Provider).baduser.Split('|').Count<string>(u => u.Trim() == username) > 0)
+            if (Config.Get(this.Provider).baduser.Split('|').Count<string>(u => u.Trim() == username || u.Trim() == username.HtmlEncode()) > 0)
             {
                 return this.Message("该用户名不能注册", "对不起,该用户名不允许注册.", MessageIcon.Error);
             }
