@@ -52,6 +52,8 @@ namespace BeldeRia.Core.Service
         public static lb_user Get(IDbProvider provider, int id)
         {
             lb_user user = ProviderManager.Factory.User.Get(provider, id);
+            if (user == null)
+                return null;
             user.usertype = UserType.Get(provider, user.typeid);
             user.userinfo = ProviderManager.Factory.UserInfo.GetFromUserID(provider, user.id);
             return user;
