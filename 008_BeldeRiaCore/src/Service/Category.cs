@@ -103,6 +103,7 @@ namespace BeldeRia.Core.Service
                     state.blognum -= blogs.Count;
                     state.commentnum -= commentnum;
                     state.tracknum -= tracknum;
+                    State.Update(provider, state);
                 }
 
                 //把分类表的相应行删除
