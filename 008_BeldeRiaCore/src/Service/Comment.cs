@@ -187,7 +187,7 @@ namespace BeldeRia.Core.Service
                 if (comment.ismailnew && comment.userid > 0)
                 {
                     //删除预定的邮件
-                    string mails = blog.mails.Replace("|" + comment.userid + "|", "|");
+                    string mails = blog.mails.Trim() == comment.userid.ToString() ? string.Empty : blog.mails.Replace("|" + comment.userid + "|", "|");
                     if (mails.StartsWith(comment.userid + "|"))
                     {
                         mails = mails.Substring(comment.userid.ToString().Length + 1);
