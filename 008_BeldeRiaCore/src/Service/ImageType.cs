@@ -25,9 +25,17 @@ namespace BeldeRia.Core.Service
         }
         public static IList<lb_imagetype> Get(IDbProvider provider)
         {
-            if (imagetypeList == null)
-                Load(provider);
-            return imagetypeList;
+            var list = imagetypeList;
+            if (list == null)
+            {
+                lock (lockObject)
+                {
+                    if (imagetypeList == null)
+                        Load(provider);
+                    list = imagetypeList;
+                }
+            }
+            return list;
         }
         public static lb_imagetype Get(IDbProvider provider, int id)
         {
@@ -71,7 +79,10 @@ namespace BeldeRia.Core.Service
         }
         public static void Remove()
         {
-            imagetypeList = null;
+            lock (lockObject)
+            {
+                imagetypeList = null;
+            }
         }
     }
 }
