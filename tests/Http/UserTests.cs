@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using BeldeRia.Core.User;
 using Xunit;
 
 namespace BeldeRia.Tests.Http
@@ -46,6 +47,7 @@ namespace BeldeRia.Tests.Http
             {
                 Page page = browser.Post("/user/checklogin", "username", "keeper", "password", "pw1234", "code", browser.Captcha(), "savetime", savetime.ToString());
                 Assert.Equal("登陆成功", page.Message);
+                Assert.Equal(string.Empty, SecurityCookie.DecryptFromBase64(browser.UserCookie().Value, "userkey1").password);
                 DateTime expire = browser.UserCookie().Expires;
                 if (savetime == 0)
                     Assert.Equal(DateTime.MinValue, expire);

@@ -117,7 +117,7 @@ namespace BeldeRia.Core.User
             lb_user user = new lb_user();
             user.id = User.id;
             user.name = User.name;
-            user.password = User.password;
+            user.password = string.Empty;
             user.postnum = User.postnum;
             user.typeid = User.typeid;
             cookie.Value = SecurityCookie.EncryptToBase64(user);
@@ -218,7 +218,7 @@ namespace BeldeRia.Core.User
             lb_user user = new lb_user();
             user.id = User.id;
             user.name = User.name;
-            user.password = User.password;
+            user.password = string.Empty;
             user.postnum = User.postnum;
             user.typeid = User.typeid;
             cookie.Value = SecurityCookie.EncryptToBase64(user, WebConfig.AdminPasswordKey);
