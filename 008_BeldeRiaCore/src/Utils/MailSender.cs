@@ -86,7 +86,15 @@ namespace BeldeRia.Core.Utils
             message.BodyEncoding = Encoding.Default;
 
             this.smtpClient.Credentials = credentail;
-            this.smtpClient.SendAsync(message, null);
+            try
+            {
+                this.smtpClient.Send(message);
+            }
+            finally
+            {
+                message.Dispose();
+                this.smtpClient.Dispose();
+            }
         }
     }
 }
