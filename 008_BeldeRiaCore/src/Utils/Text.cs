@@ -20,7 +20,7 @@ namespace BeldeRia.Core.Utils
         /// <returns>已编码的字符串.</returns>
         public static string UrlEncode(this string s)
         {
-            return HttpContext.Current.Server.HtmlEncode(s);
+            return HttpContext.Current.Server.UrlEncode(s);
         }
 
         /// <summary>
@@ -30,7 +30,7 @@ namespace BeldeRia.Core.Utils
         /// <returns>已编码的字符串.</returns>
         public static string UrlDecode(this string s)
         {
-            return HttpContext.Current.Server.HtmlDecode(s);
+            return HttpContext.Current.Server.UrlDecode(s);
         }
 
         /// <summary>
@@ -208,7 +208,7 @@ namespace BeldeRia.Core.Utils
         public static string ToFullUrl(this string s)
         {
             s = s.Replace('\\', '/');
-            if (s[s.Length - 1] == '/')
+            if (s.Length > 0 && s[s.Length - 1] == '/')
                 s = s.Substring(0, s.Length - 1);
             if (!s.StartsWith("http://") && !s.StartsWith("https://"))
                 s = "http://" + s;
