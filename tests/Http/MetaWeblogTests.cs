@@ -48,6 +48,11 @@ namespace BeldeRia.Tests.Http
             var file = new Dictionary<string, object> { { "name", "images/pic.png" }, { "type", "image/png" }, { "bits", new byte[] { 1, 2, 3, 4 } } };
             string url = XmlRpc.Member(XmlRpc.Call(editor, endpoint, "metaWeblog.newMediaObject", mediaBlogId, "admin", "admin123", file), "url");
             Assert.Equal(new byte[] { 1, 2, 3, 4 }, site.Site.NewBrowser().Get(new Uri(url).AbsolutePath).Bytes);
+            // the file's address, as the editor got it, is stored relative and read back once prefixed; no category keeps the old one
+            string picture = "<img src=\"" + url + "\" />";
+            var edit = new Dictionary<string, object> { { "title", title }, { "description", picture }, { "categories", new object[0] } };
+            Assert.Equal("1", XmlRpc.Call(editor, endpoint, "metaWeblog.editPost", id, "admin", "admin123", edit, true).Value);
+            Assert.Equal(picture, XmlRpc.Member(XmlRpc.Call(editor, endpoint, "metaWeblog.getPost", id, "admin", "admin123"), "description"));
 
             Assert.Equal("1", XmlRpc.Call(editor, endpoint, "blogger.deletePost", "", id, "admin", "admin123", true).Value);
             Assert.Equal("获取日志数据错误", site.Site.NewBrowser().Get("/blog/view/" + id).Message);

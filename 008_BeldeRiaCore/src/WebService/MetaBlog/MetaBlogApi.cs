@@ -67,7 +67,7 @@ namespace BeldeRia.Core.WebService.MetaBlog {
                 domainName = domainName + "/";
             StringBuilder html = new StringBuilder(text);
             html.Replace(string.Format("src=\"{0}skins", domainName), "src=\"/skins");
-            html.Replace(domainName + uploadPath, uploadPath);
+            html.Replace(domainName + uploadPath.TrimStart('/'), uploadPath);
             return html.ToString();
         }
 
@@ -107,13 +107,13 @@ namespace BeldeRia.Core.WebService.MetaBlog {
                         int blogID =ConvertBlogID(postid);
                         Entities.lb_blog blog = Service.Blog.Get(provider, blogID);
                         if (blog != null) {
-                            if (post.categories != null) {
+                            if (post.categories != null && post.categories.Length > 0) {
                                 Entities.lb_category cat = Service.Category.Get(provider).FirstOrDefault(c => c.name == post.categories[0]);
                                 if (cat != null) {
                                     blog.categoryid = cat.id;
                                 }
                             }
-                            blog.content = post.description;
+                            blog.content = RemovePath(provider, post.description);
                             blog.title = post.title;
                             Service.Blog.Update(provider, blog);
                             Cache.ObjectCache.RegexRemove(".*blog.*");
@@ -196,7 +196,7 @@ namespace BeldeRia.Core.WebService.MetaBlog {
                             }
                             blog.posttime = DateTime.Now;
                             blog.intro = post.description;
-                            blog.content = post.description;
+                            blog.content = RemovePath(provider, post.description);
                             blog.isshow = true;
                             blog.postuser = user.name;
                             blog.title = post.title;
