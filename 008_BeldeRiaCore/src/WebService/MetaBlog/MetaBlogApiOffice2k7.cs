@@ -77,7 +77,7 @@ namespace BeldeRia.Core.WebService.MetaBlog
 
             StringBuilder sb = new StringBuilder(text);
             sb.Replace(string.Format("src=\"{0}skins", skinRoot), "src=\"/skins");
-            sb.Replace(skinRoot + path, path);
+            sb.Replace(skinRoot.TrimEnd('/') + path, path);
             return sb.ToString();
         }
 
@@ -131,14 +131,14 @@ namespace BeldeRia.Core.WebService.MetaBlog
                         lb_blog blog = Blog.Get(provider, id);
                         if (blog != null)
                         {
-                            if (post.categories != null)
+                            if (post.categories != null && post.categories.Length > 0)
                             {
                                 IList<lb_category> category = Category.Get(provider);
                                 lb_category model = category.FirstOrDefault(c => c.name == post.categories[0]);
                                 if (model != null)
                                     blog.categoryid = model.id;
                             }
-                            blog.content = post.description;
+                            blog.content = this.RemovePath(provider, post.description);
                             blog.title = post.title;
                             Blog.Update(provider, blog);
                             BeldeRia.Core.Cache.ObjectCache.RegexRemove(".*blog.*");
@@ -229,7 +229,7 @@ namespace BeldeRia.Core.WebService.MetaBlog
                         {
                             int _postid = this.ConvertBlogID(postid);
                             lb_blog blog = new lb_blog();
-                            if (post.categories != null)
+                            if (post.categories != null && post.categories.Length > 0)
                             {
                                 IList<lb_category> category = Category.Get(provider);
                                 lb_category model = category.FirstOrDefault(c => c.name == post.categories[0]);
@@ -246,7 +246,7 @@ namespace BeldeRia.Core.WebService.MetaBlog
                             }
                             blog.posttime = System.DateTime.Now;
                             blog.intro = post.description;
-                            blog.content = post.description;
+                            blog.content = this.RemovePath(provider, post.description);
                             blog.isshow = true;
                             blog.postuser = user.name;
                             blog.title = post.title;
