@@ -55,7 +55,7 @@ namespace BeldeRia.Data.SqlServer
         {
             string sql = string.Format(
                 "select count([id]) from [lb_blog] {0}",
-                CreateWhereStringWithWhere(selectState, string.Format("[posttime] between '{0}' and '{1}'", startTime, endTime)));
+                CreateWhereStringWithWhere(selectState, string.Format("[posttime] between '{0:s}' and '{1:s}'", startTime, endTime)));
 
             return Convert.ToInt32(
                 SqlHelper.Instance.ExecuteScalar(provider, sql));
@@ -110,7 +110,7 @@ namespace BeldeRia.Data.SqlServer
          public void DeleteFromDateTime(IDbProvider provider, DateTime startTime, DateTime endTime)
         {
             string sql = string.Format(
-                "delete from [lb_blog] where [posttime] between '{0}' and '{1}'",
+                "delete from [lb_blog] where [posttime] between '{0:s}' and '{1:s}'",
                 startTime,endTime);
 
             SqlHelper.Instance.ExecuteNonQuery(provider, sql);
@@ -194,7 +194,7 @@ namespace BeldeRia.Data.SqlServer
                  currentPage,
                  "*",
                  "[lb_blog]",
-                 CreateWhereString(selectState, string.Format("[posttime] between '{0}' and '{1}'", startTime, endTime)),
+                 CreateWhereString(selectState, string.Format("[posttime] between '{0:s}' and '{1:s}'", startTime, endTime)),
                  "[id]",
                  " order by [istop] desc, [id] desc");
 
@@ -264,7 +264,7 @@ namespace BeldeRia.Data.SqlServer
          public Pair<lb_blog, lb_blog> GetAbout(IDbProvider provider, int id)
          {
             string sql = string.Format(
-                "select id,title from [lb_blog] where [id] = (select MAX([id]) from [lb_blog] where [id]<{0}) or [id] = (select MIN([id]) from [lb_blog] where [id]>{0})", 
+                "select id,title from [lb_blog] where [id] = (select MAX([id]) from [lb_blog] where [id]<{0}) or [id] = (select MIN([id]) from [lb_blog] where [id]>{0}) order by [id]", 
                 id);
 
             Pair<lb_blog, lb_blog> pair = new Pair<lb_blog, lb_blog>();
