@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 
 using BeldeRia.Core.Data;
 using BeldeRia.Core.Entities;
@@ -42,13 +43,13 @@ namespace BeldeRia.Data.SqlServer
 
         public void DeleteFromDateTime(IDbProvider provider, DateTime startTime, DateTime endTime)
         {
-            string sql = string.Format("delete from [lb_log] where [time] between '{0}' and '{1}'", startTime, endTime);
+            string sql = string.Format(CultureInfo.InvariantCulture, "delete from [lb_log] where [time] between '{0:yyyy-MM-ddTHH:mm:ss.fff}' and '{1:yyyy-MM-ddTHH:mm:ss.fff}'", startTime, endTime);
             SqlHelper.Instance.ExecuteNonQuery(provider, sql);
         }
 
         public void DeleteFromDateTime(IDbProvider provider, DateTime endTime)
         {
-            string sql = string.Format("delete from [lb_log] where [time] < '{0}'", endTime);
+            string sql = string.Format(CultureInfo.InvariantCulture, "delete from [lb_log] where [time] < '{0:yyyy-MM-ddTHH:mm:ss.fff}'", endTime);
             SqlHelper.Instance.ExecuteNonQuery(provider, sql);
         }
 
