@@ -148,7 +148,7 @@ namespace BeldeRia.Data.SqlServer
 		public IList<lb_track> GetFromBlogID(IDbProvider provider, int blogID, int pageSize, int currentPage)
 		{
 			if (currentPage < 1) currentPage = 1;
-			string sql = PageHelper.BuildPageSql(pageSize, currentPage, "*", "[lb_track]", string.Empty, "[id]", "order by [id] desc");
+			string sql = PageHelper.BuildPageSql(pageSize, currentPage, "*", "[lb_track]", string.Format("[blogid]={0}", blogID), "[id]", " order by [id] desc");
 
 			using (IDataReader reader = SqlHelper.Instance.ExecuteDataReader(provider, sql))
 			{
