@@ -162,20 +162,23 @@ namespace BeldeRia.Data.SqlServer
 					user.typeid = Convert.ToInt32(idr["typeid"]);
 
 					user.userinfo = new lb_userinfo();
-					user.userinfo.answer = Convert.ToString(idr["answer"]);
-					user.userinfo.birthday = Convert.ToDateTime(idr["birthday"]);
-					user.userinfo.face = Convert.ToString(idr["face"]);
-					user.userinfo.id = Convert.ToInt32(idr["infoid"]);
-					user.userinfo.lastloginip = Convert.ToString(idr["lastloginip"]);
-					user.userinfo.lastlogintime = Convert.ToDateTime(idr["lastlogintime"]);
-					user.userinfo.mail = Convert.ToString(idr["mail"]);
-					user.userinfo.nickname = Convert.ToString(idr["nickname"]);
-					user.userinfo.question = Convert.ToString(idr["question"]);
-					user.userinfo.regip = Convert.ToString(idr["regip"]);
-					user.userinfo.regtime = Convert.ToDateTime(idr["regtime"]);
-					user.userinfo.sex = Convert.ToInt16(idr["sex"]);
-					user.userinfo.signature = Convert.ToString(idr["signature"]);
-					user.userinfo.userid = Convert.ToInt32(idr["userid"]);
+					if (!Convert.IsDBNull(idr["infoid"]))
+					{
+						user.userinfo.answer = Convert.ToString(idr["answer"]);
+						user.userinfo.birthday = Convert.ToDateTime(idr["birthday"]);
+						user.userinfo.face = Convert.ToString(idr["face"]);
+						user.userinfo.id = Convert.ToInt32(idr["infoid"]);
+						user.userinfo.lastloginip = Convert.ToString(idr["lastloginip"]);
+						user.userinfo.lastlogintime = Convert.ToDateTime(idr["lastlogintime"]);
+						user.userinfo.mail = Convert.ToString(idr["mail"]);
+						user.userinfo.nickname = Convert.ToString(idr["nickname"]);
+						user.userinfo.question = Convert.ToString(idr["question"]);
+						user.userinfo.regip = Convert.ToString(idr["regip"]);
+						user.userinfo.regtime = Convert.ToDateTime(idr["regtime"]);
+						user.userinfo.sex = Convert.ToInt16(idr["sex"]);
+						user.userinfo.signature = Convert.ToString(idr["signature"]);
+						user.userinfo.userid = Convert.ToInt32(idr["userid"]);
+					}
 
 					userList.Add(user);
 				}
