@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Collections.Generic;
+using System.Globalization;
 
 using BeldeRia.Core.Data;
 using BeldeRia.Core.Entities;
@@ -35,7 +36,7 @@ namespace BeldeRia.Data.SqlServer
 
         public void Delete(IDbProvider provider, DateTime startTime, DateTime endTime)
         {
-            string sql = string.Format("delete from [lb_visiter] where [posttime] between '{0}' and '{1}'", startTime, endTime);
+            string sql = string.Format(CultureInfo.InvariantCulture, "delete from [lb_visiter] where [posttime] between '{0:yyyy-MM-ddTHH:mm:ss.fff}' and '{1:yyyy-MM-ddTHH:mm:ss.fff}'", startTime, endTime);
             SqlHelper.Instance.ExecuteNonQuery(provider, sql);
         }
 
