@@ -104,7 +104,7 @@ namespace BeldeRia.Web.Controllers {
         /// </summary>
         public ActionResult Archive(int? year, int? month, int? day, int? page) {
             year = year.HasValue ? year.Value : DateTime.Now.Year;
-            month = month.HasValue ? month.Value : 1;
+            month = month.HasValue ? month.Value : 0;
             page = page.HasValue ? page.Value : 1;
             day = day.HasValue ? day.Value : 0;
 
@@ -343,6 +343,7 @@ namespace BeldeRia.Web.Controllers {
                 return this.Message("验证码错误", "验证码输入错误,请返回重新上输入.", MessageIcon.Error);
             }
             this.Response.Cookies.Remove(WebConfig.PrefixKey + "CheckCode");
+            this.Response.Cookies.Add(new HttpCookie(WebConfig.PrefixKey + "CheckCode") { Expires = DateTime.Now.AddDays(-1) });
 
             username = username.Trim();
             verifycode = verifycode.Trim();
@@ -399,7 +400,7 @@ namespace BeldeRia.Web.Controllers {
             if (comment.content.Length > (this.Membership.Authority as BeldeRia.Core.User.Authority).CommentLength) {
                 return this.Message("您的评论内容太长", "您提交的评论内容超过系统的限制.", MessageIcon.Error);
             }
-            string[] badchars = BeldeRia.Core.Service.Config.Get(Provider).badchars.Split(new char[] { '|' });
+            string[] badchars = BeldeRia.Core.Service.Config.Get(Provider).badchars.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
             System.Text.StringBuilder s = new System.Text.StringBuilder(comment.content);
             foreach (string bad in badchars) {
                 s.Replace(bad, "*");
@@ -772,6 +773,7 @@ namespace BeldeRia.Web.Controllers {
                 return this.Message("验证码错误", "验证码输入错误,请返回重新上输入.", MessageIcon.Error);
             }
             this.Response.Cookies.Remove(WebConfig.PrefixKey + "CheckCode");
+            this.Response.Cookies.Add(new HttpCookie(WebConfig.PrefixKey + "CheckCode") { Expires = DateTime.Now.AddDays(-1) });
 
             lb_friendlink link = new lb_friendlink();
             link.name = linkname;
