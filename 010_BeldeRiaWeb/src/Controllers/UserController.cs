@@ -90,15 +90,16 @@ namespace BeldeRia.Web.Controllers
 
             // 删除Cookie中的验证码
             base.Response.Cookies.Remove(WebConfig.PrefixKey + "CheckCode");
+            base.Response.Cookies.Add(new HttpCookie(WebConfig.PrefixKey + "CheckCode", string.Empty) { Expires = DateTime.Now.AddDays(-1) });
 
             bool loginResult = false;
             if (cookieTime != DateTime.MaxValue && cookieTime != DateTime.MinValue)
             {
-                loginResult = Membership.Login(username, password, cookieTime);
+                loginResult = Membership.Login(Text.HtmlEncode(username), password, cookieTime);
             }
             else
             {
-                loginResult = Membership.Login(username, password);
+                loginResult = Membership.Login(Text.HtmlEncode(username), password);
             }
 
             if (loginResult == false)
@@ -257,7 +258,7 @@ namespace BeldeRia.Web.Controllers
             var checkcode = base.Request.Form["code"];
             var mail = base.Request.Form["mail"];
             var nickname = base.Request.Form["nickname"];
-            var sex = 0; int.TryParse(base.Request.QueryString["sex"], out sex);
+            var sex = 0; int.TryParse(base.Request.Form["sex"], out sex);
 
             username = (username ?? string.Empty).Trim();
             password = (password ?? string.Empty).Trim();
@@ -304,8 +305,9 @@ namespace BeldeRia.Web.Controllers
 
             // 删除Cookie中的验证码
             base.Response.Cookies.Remove(WebConfig.PrefixKey + "CheckCode");
+            base.Response.Cookies.Add(new HttpCookie(WebConfig.PrefixKey + "CheckCode", string.Empty) { Expires = DateTime.Now.AddDays(-1) });
 
-            lb_user existUser = BlogUser.Get(this.Provider, username);
+            lb_user existUser = BlogUser.Get(this.Provider, Text.HtmlEncode(username));
             if (existUser != null)
             {
                 return Message("该用户名不能注册", "对不起,该用户名已经被占用,请更换用户名后再次注册.", MessageIcon.Error);
