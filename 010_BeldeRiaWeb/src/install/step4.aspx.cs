@@ -295,13 +295,14 @@ namespace BeldeRia.Web.install
                 var conf = InstallConfigService.Read();
                 if (conf.IsResetSkin)
                 {
-                    var context = new OperationContext();
+                    using (var context = new OperationContext())
+                    {
                     var tmpconfig = context.DbFactory.Config.Get(context.DbProvider); tmpconfig.skinname = "default";
                     tmpconfig.skinauthor = "skinvendor";
                     tmpconfig.skinpath = "default";
                     tmpconfig.skinurl = "http://skinvendor.example/";
                     context.DbFactory.Config.Update(context.DbProvider, tmpconfig);
-                    context.Dispose();
+                    }
                 }
                 
                 message = "升级数据库设置完成.";
