@@ -15,13 +15,14 @@ namespace DorneDor {
             string sql1 = "alter table [lb_config] add column [keywords] nvarchar(500) not null default ''";
             string sql2 = "alter table [lb_config] add column [description] nvarchar(1000) not null default ''";
             string sql3 = "alter table [lb_config] add column [notice] ntext not null default ''";
-            DbCommand cmd = connection.CreateCommand();
-            cmd.CommandText = sql1;
-            cmd.ExecuteNonQuery();
-            cmd.CommandText = sql2;
-            cmd.ExecuteNonQuery();
-            cmd.CommandText = sql3;
-            cmd.ExecuteNonQuery();
+            using (DbCommand cmd = connection.CreateCommand()) {
+                cmd.CommandText = sql1;
+                cmd.ExecuteNonQuery();
+                cmd.CommandText = sql2;
+                cmd.ExecuteNonQuery();
+                cmd.CommandText = sql3;
+                cmd.ExecuteNonQuery();
+            }
         }
         #endregion
 
@@ -29,11 +30,12 @@ namespace DorneDor {
         public void UpdateCategoryTable() {
             string sql1 = "alter table [lb_category] add column [showurl] nvarchar(500) not null default ''";
             string sql2 = "alter table [lb_category] add column [isshowurl] bit not null default 0";
-            DbCommand cmd = connection.CreateCommand();
-            cmd.CommandText = sql1;
-            cmd.ExecuteNonQuery();
-            cmd.CommandText = sql2;
-            cmd.ExecuteNonQuery();
+            using (DbCommand cmd = connection.CreateCommand()) {
+                cmd.CommandText = sql1;
+                cmd.ExecuteNonQuery();
+                cmd.CommandText = sql2;
+                cmd.ExecuteNonQuery();
+            }
         }
         #endregion
 
@@ -43,15 +45,16 @@ namespace DorneDor {
             string sql2 = "alter table [lb_blog] add column [description] nvarchar(1000) not null default ''";
             string sql3 = "alter table [lb_blog] add column [url] nvarchar(500) not null default ''";
             string sql4 = "alter table [lb_blog] add column [isurl] bit not null default 0";
-            DbCommand cmd = connection.CreateCommand();
-            cmd.CommandText = sql1;
-            cmd.ExecuteNonQuery();
-            cmd.CommandText = sql2;
-            cmd.ExecuteNonQuery();
-            cmd.CommandText = sql3;
-            cmd.ExecuteNonQuery();
-            cmd.CommandText = sql4;
-            cmd.ExecuteNonQuery();
+            using (DbCommand cmd = connection.CreateCommand()) {
+                cmd.CommandText = sql1;
+                cmd.ExecuteNonQuery();
+                cmd.CommandText = sql2;
+                cmd.ExecuteNonQuery();
+                cmd.CommandText = sql3;
+                cmd.ExecuteNonQuery();
+                cmd.CommandText = sql4;
+                cmd.ExecuteNonQuery();
+            }
         }
         #endregion
 
@@ -71,9 +74,10 @@ namespace DorneDor {
 	                        [isshow] bit not null default 1,
 	                        [isrecivemail] bit not null default 0
                         );";
-            DbCommand cmd = connection.CreateCommand();
-            cmd.CommandText = sql;
-            cmd.ExecuteNonQuery();
+            using (DbCommand cmd = connection.CreateCommand()) {
+                cmd.CommandText = sql;
+                cmd.ExecuteNonQuery();
+            }
         }
         #endregion
     }
