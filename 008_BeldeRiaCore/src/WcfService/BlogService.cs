@@ -119,7 +119,7 @@ namespace BeldeRia.Core.WcfService
                 lb_user user = BlogUser.Get(this.Provider, username.SqlEncode());
                 if (user == null || user.password != Text.ToMD5(password))
                     throw new FaultException("用户名或者密码错误.");
-                return EncryptUserToken(new lb_user { id = user.id, name = user.name, password = user.password, postnum = user.postnum, typeid = user.typeid });
+                return EncryptUserToken(new lb_user { id = user.id, name = user.name, password = string.Empty, postnum = user.postnum, typeid = user.typeid });
             });
         }
 
