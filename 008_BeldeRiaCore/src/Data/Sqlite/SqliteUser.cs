@@ -175,6 +175,7 @@ namespace BeldeRia.Core.Data.Sqlite
                     user.typeid = Convert.ToInt32(reader["typeid"]);
 
                     user.userinfo = new lb_userinfo();
+                    if (reader["infoid"] is DBNull) { list.Add(user); continue; }
                     user.userinfo.answer = Convert.ToString(reader["answer"]);
                     user.userinfo.birthday = Convert.ToDateTime(reader["birthday"]);
                     user.userinfo.face = Convert.ToString(reader["face"]);
