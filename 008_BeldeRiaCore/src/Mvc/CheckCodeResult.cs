@@ -46,7 +46,7 @@ namespace BeldeRia.Core.Mvc
                     if (number % 2 == 0)
                         code = (char)(49 + (ushort)(number % 9));
                     else
-                        code = (char)(65 + (ushort)(number % 26));
+                        code = (char)(65 + (ushort)((number / 2) % 26));
 
                     checkCode += code.ToString();
                 }
