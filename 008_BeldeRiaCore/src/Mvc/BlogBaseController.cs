@@ -35,11 +35,12 @@ namespace BeldeRia.Core.Mvc
                     {
                         if (blackips == null)
                         {
-                            blackips = new List<string>();
+                            List<string> list = new List<string>();
                             foreach (string badip in blackipArray)
                             {
-                                blackips.Add(badip.Trim());
+                                list.Add(badip.Trim());
                             }
+                            blackips = list;
                         }
                     }
                 }
@@ -63,7 +64,7 @@ namespace BeldeRia.Core.Mvc
                 }
             }
             ViewData["skinname"] = currentViewEngine.SkinName;
-            ViewData["skinpath"] = string.Format("skins/{0}/", Config.Get(Provider).skinpath);
+            ViewData["skinpath"] = string.Format("skins/{0}/", currentViewEngine.SkinName);
 
             ViewData["state"] = State.Get(Provider);
             ViewData["config"] = Config.Get(Provider);
@@ -210,7 +211,11 @@ namespace BeldeRia.Core.Mvc
             {
                 if (Request.Form.Count > 0)
                 {
-                    if ((DateTime.Now - lasttime).TotalSeconds < config.posttime)
+                    //上次提交的时间,而非上次访问的时间
+                    HttpCookie postCookie = Request.Cookies.Get(WebConfig.PrefixKey + "PostTime");
+                    DateTime posttime = DateTime.MinValue;
+                    if (postCookie != null) DateTime.TryParse(postCookie.Value, out posttime);
+                    if ((DateTime.Now - posttime).TotalSeconds < config.posttime)
                     {
                         MessageEntity msgbox = new MessageEntity();
                         msgbox.Title = "无法提交数据";
@@ -222,6 +227,10 @@ namespace BeldeRia.Core.Mvc
                         jumpResult.ViewData = (filterContext.Controller as Controller).ViewData;
                         jumpResult.ViewName = "message";
                         filterContext.Result = jumpResult;
+                    }
+                    else
+                    {
+                        filterContext.HttpContext.Response.Cookies.Add(new HttpCookie(WebConfig.PrefixKey + "PostTime", DateTime.Now.ToString()));
                     }
                 }
             }
