@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Starts or stops the BeldeRia site: the built site is copied to a run folder and served by Debian's
 # fastcgi-mono-server4 behind nginx on 127.0.0.1.
-#   ./site.sh start [RUN_DIR]   build, copy 010_BeldeRiaWeb to RUN_DIR/site, start, wait until it answers; a site already
+#   ./site.sh start [RUN_DIR]   build, copy BeldeRia.Web to RUN_DIR/site, start, wait until it answers; a site already
 #                               there keeps its settings and data, and only its bin is refreshed
 #   ./site.sh stop  [RUN_DIR]
 set -u
@@ -20,12 +20,12 @@ stop() {
 
 start() {
   stop
-  dotnet build "$ROOT/010_BeldeRiaWeb/BeldeRia.Web.csproj" -nologo -v q >"$RUN/build.log" 2>&1 || { cat "$RUN/build.log"; exit 1; }
+  dotnet build "$ROOT/BeldeRia.Web/BeldeRia.Web.csproj" -nologo -v q >"$RUN/build.log" 2>&1 || { cat "$RUN/build.log"; exit 1; }
   if [ -d "$RUN/site" ]; then
-    rm -rf "$RUN/site/bin" && cp -r "$ROOT/010_BeldeRiaWeb/bin" "$RUN/site/bin"
+    rm -rf "$RUN/site/bin" && cp -r "$ROOT/BeldeRia.Web/bin" "$RUN/site/bin"
   else
     mkdir -p "$RUN/site"
-    (cd "$ROOT/010_BeldeRiaWeb" && tar --exclude=./src --exclude=./obj --exclude='./*.csproj' -cf - .) | (cd "$RUN/site" && tar -xf -)
+    (cd "$ROOT/BeldeRia.Web" && tar --exclude=./src --exclude=./obj --exclude='./*.csproj' -cf - .) | (cd "$RUN/site" && tar -xf -)
   fi
   mkdir -p "$RUN/site/App_Data" "$RUN/tmp"
   cat > "$RUN/nginx.conf" <<CONF
