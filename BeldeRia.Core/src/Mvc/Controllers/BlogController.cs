@@ -52,10 +52,10 @@ namespace BeldeRia.Core.Mvc.Controllers
 
         public ActionResult Archive(int? year, int? month, int? day, int? page)
         {
-            year = new int?((year == null) ? DateTime.Now.Year : year.Value);
-            month = new int?((month == null) ? 0 : month.Value);
-            page = new int?((page == null) ? 1 : page.Value);
-            day = new int?((day == null) ? 0 : day.Value);
+            year = (year == null) ? DateTime.Now.Year : year.Value;
+            month = (month == null) ? 0 : month.Value;
+            page = (page == null) ? 1 : page.Value;
+            day = (day == null) ? 0 : day.Value;
             try
             {
                 if (month.Value < 1)
@@ -97,7 +97,7 @@ namespace BeldeRia.Core.Mvc.Controllers
 
         public ActionResult Comment(int? page)
         {
-            page = new int?((page == null) ? 1 : page.Value);
+            page = (page == null) ? 1 : page.Value;
             base.ViewData["recordcount"] = Service.Comment.Count(Provider, CommentState.Show);
             base.ViewData.Model = Service.Comment.Get(Provider, Service.Config.Get(Provider).commentpage, page.Value, CommentState.Show);
             base.ViewData["calendardata"] = CalendarCache.Get(Provider, DateTime.Now.Year, DateTime.Now.Month);
@@ -108,7 +108,7 @@ namespace BeldeRia.Core.Mvc.Controllers
 
         public ActionResult CommentDelete(int? id)
         {
-            id = new int?((id == null) ? 0 : id.Value);
+            id = (id == null) ? 0 : id.Value;
             if (id.Value < 1)
             {
                 return base.Message("请求错误", "您请求了错误的评论信息", MessageIcon.Error);
@@ -131,7 +131,7 @@ namespace BeldeRia.Core.Mvc.Controllers
 
         public ActionResult CommentPost(int? id)
         {
-            id = new int?((id == null) ? 0 : id.Value);
+            id = (id == null) ? 0 : id.Value;
             if (id.Value < 0)
             {
                 return base.Message("错误的日志编号", "您提交了一个错误的日志编号.", MessageIcon.Error);
@@ -262,7 +262,7 @@ namespace BeldeRia.Core.Mvc.Controllers
 
         public ActionResult Delete(int? id)
         {
-            id = new int?((id == null) ? 0 : id.Value);
+            id = (id == null) ? 0 : id.Value;
             if (id.Value < 1)
             {
                 return base.Message("错误的blog信息", "您请求的blog错误.", MessageIcon.Error);
@@ -285,7 +285,7 @@ namespace BeldeRia.Core.Mvc.Controllers
 
         public ActionResult Draft(int? page)
         {
-            page = new int?((page == null) ? 1 : page.Value);
+            page = (page == null) ? 1 : page.Value;
             base.ViewData["recordcount"] = Service.Blog.CountFromUser(Provider, base.Membership.User.name.SqlEncode(), BlogState.UnShow);
             base.ViewData.Model = Service.Blog.GetFromUser(Provider, base.Membership.User.name.SqlEncode(), Service.Config.Get(Provider).blogpage, page.Value, BlogState.UnShow);
             base.ViewData["calendardata"] = CalendarCache.Get(Provider, DateTime.Now.Year, DateTime.Now.Month);
@@ -296,7 +296,7 @@ namespace BeldeRia.Core.Mvc.Controllers
 
         public ActionResult Edit(int? id)
         {
-            id = new int?((id == null) ? 0 : id.Value);
+            id = (id == null) ? 0 : id.Value;
             if (!(base.Membership.Authority as Authority).Edit)
             {
                 return base.Message("无权编辑该Blog", "对不起,您无权编辑该Blog.", MessageIcon.Error);
@@ -327,7 +327,7 @@ namespace BeldeRia.Core.Mvc.Controllers
         public ActionResult EditPost(int? id)
         {
             string tags;
-            id = new int?((id == null) ? 0 : id.Value);
+            id = (id == null) ? 0 : id.Value;
             if (!(base.Membership.Authority as Authority).Edit)
             {
                 return base.Message("无权编辑该Blog", "对不起,您无权编辑该Blog.", MessageIcon.Error);
@@ -600,8 +600,8 @@ namespace BeldeRia.Core.Mvc.Controllers
         public ActionResult List(int? category, string url, int? page)
         {
             lb_category category2;
-            category = new int?((category == null) ? 0 : category.Value);
-            page = new int?((page == null) ? 1 : page.Value);
+            category = (category == null) ? 0 : category.Value;
+            page = (page == null) ? 1 : page.Value;
             if (page.Value < 1)
             {
                 page = 1;
@@ -734,8 +734,8 @@ namespace BeldeRia.Core.Mvc.Controllers
 
         public ActionResult Rss(int? category, int? page)
         {
-            category = new int?((category == null) ? -1 : category.Value);
-            page = new int?((page == null) ? 1 : page.Value);
+            category = (category == null) ? -1 : category.Value;
+            page = (page == null) ? 1 : page.Value;
             FeedResult result = new FeedResult(Provider);
             result.CategoryID = category.Value;
             result.Page = page.Value;
@@ -744,8 +744,8 @@ namespace BeldeRia.Core.Mvc.Controllers
 
         public ActionResult Atom(int? category, int? page)
         {
-            category = new int?((category == null) ? -1 : category.Value);
-            page = new int?((page == null) ? 1 : page.Value);
+            category = (category == null) ? -1 : category.Value;
+            page = (page == null) ? 1 : page.Value;
             FeedResult result = new FeedResult(Provider);
             result.Type = FeedType.Atom;
             result.CategoryID = category.Value;
@@ -759,7 +759,7 @@ namespace BeldeRia.Core.Mvc.Controllers
             {
                 return base.Message("关键字为空", "搜索关键字不能为空.", MessageIcon.Error);
             }
-            page = new int?((page == null) ? 1 : page.Value);
+            page = (page == null) ? 1 : page.Value;
             base.ViewData["recordcount"] = Service.Blog.CountFromSearchTitle(Provider, q, BlogState.Show);
             IList<lb_blog> source = Service.Blog.SearchTitle(Provider, q, Service.Config.Get(Provider).blogpage, page.Value, BlogState.Show);
             if (source.Count <= 0)
@@ -775,7 +775,7 @@ namespace BeldeRia.Core.Mvc.Controllers
 
         public ActionResult SubTags(int? num)
         {
-            num = new int?((num == null) ? 20 : num.Value);
+            num = (num == null) ? 20 : num.Value;
             IList<lb_tag> tags = Service.Tag.GetOrderByHot(Provider, num.Value, 1);
             base.ViewData.Model = tags;
             return base.View("subtags");
@@ -783,7 +783,7 @@ namespace BeldeRia.Core.Mvc.Controllers
 
         public ActionResult Tag(string q, int? page)
         {
-            page = new int?((page == null) ? 1 : page.Value);
+            page = (page == null) ? 1 : page.Value;
             base.ViewData["recordcount"] = Service.Blog.CountFromSearchTags(Provider, q, BlogState.Show);
             IList<lb_blog> source = Service.Blog.SearchTags(Provider, q, Service.Config.Get(Provider).blogpage, page.Value, BlogState.Show);
             if (source.Count <= 0)
@@ -799,7 +799,7 @@ namespace BeldeRia.Core.Mvc.Controllers
 
         public ActionResult Tags(int? page)
         {
-            page = new int?((page == null) ? 1 : page.Value);
+            page = (page == null) ? 1 : page.Value;
             int hot = 100;
             base.ViewData.Model = Service.Tag.GetOrderByHot(Provider, hot, page.Value);
             base.ViewData["pagesize"] = hot;
@@ -811,7 +811,7 @@ namespace BeldeRia.Core.Mvc.Controllers
 
         public ActionResult TrackBack(int? id)
         {
-            id = new int?((id == null) ? 0 : id.Value);
+            id = (id == null) ? 0 : id.Value;
             if (!(base.Membership.Authority as Authority).Track)
             {
                 return base.Message("权限错误", "对不起,您无权引用该文章.", MessageIcon.Error);
@@ -823,7 +823,7 @@ namespace BeldeRia.Core.Mvc.Controllers
 
         public ActionResult Track(int? id)
         {
-            id = new int?((id == null) ? 0 : id.Value);
+            id = (id == null) ? 0 : id.Value;
             TrackResponseResult result = new TrackResponseResult(id.Value, TrackType.View);
             result.Provider = Provider;
             return result;
@@ -843,7 +843,7 @@ namespace BeldeRia.Core.Mvc.Controllers
                 return base.Message("参数错误", "日志entityname不能为空.", new RouteValueDictionary(new { controller = "blog", action = "index" }), "返回首页", MessageIcon.Error);
             }
             lb_blog blog = Service.Blog.Get(Provider, url);
-            page = new int?((page == null) ? 1 : page.Value);
+            page = (page == null) ? 1 : page.Value;
             return this.ViewBlogEntity(blog, page.Value);
         }
 
@@ -853,7 +853,7 @@ namespace BeldeRia.Core.Mvc.Controllers
             {
                 throw new ArgumentNullException("blogid");
             }
-            page = new int?((page == null) ? 1 : page.Value);
+            page = (page == null) ? 1 : page.Value;
             lb_blog blog = Service.Blog.Get(Provider, id.Value);
             return this.ViewBlogEntity(blog, page.Value);
         }
