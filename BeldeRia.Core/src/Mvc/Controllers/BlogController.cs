@@ -242,11 +242,11 @@ namespace BeldeRia.Core.Mvc.Controllers
             {
                 return base.Message("您的评论内容太长", "您提交的评论内容超过系统的限制.", MessageIcon.Error);
             }
-            string[] strArray = Service.Config.Get(Provider).badchars.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] badchars = Service.Config.Get(Provider).badchars.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
             StringBuilder builder = new StringBuilder(comment.content);
-            foreach (string str3 in strArray)
+            foreach (string badchar in badchars)
             {
-                builder.Replace(str3, "*");
+                builder.Replace(badchar, "*");
             }
             comment.content = builder.ToString();
             comment.isshow = (base.Membership.Authority as Authority).CommentNeedVerify ? false : true;
@@ -365,45 +365,45 @@ namespace BeldeRia.Core.Mvc.Controllers
             bool.TryParse(base.Request.Form["istemp"], out istemp);
             bool.TryParse(base.Request.Form["islock"], out islock);
             bool.TryParse(base.Request.Form["istop"], out istop);
-            string str3 = string.Empty;
+            string errors = string.Empty;
             if (string.IsNullOrEmpty(title))
             {
-                str3 = str3 + "您提交的标题为空.<br />";
+                errors = errors + "您提交的标题为空.<br />";
             }
             if (string.IsNullOrEmpty(content))
             {
-                str3 = str3 + "您提交的正文为空.<br />";
+                errors = errors + "您提交的正文为空.<br />";
             }
             if (string.IsNullOrEmpty(intro))
             {
-                str3 = str3 + "您提交的简介为空.<br />";
+                errors = errors + "您提交的简介为空.<br />";
             }
             if (string.IsNullOrEmpty(come))
             {
-                str3 = str3 + "文章来源为空.<br />";
+                errors = errors + "文章来源为空.<br />";
             }
             if (string.IsNullOrEmpty(comeurl))
             {
-                str3 = str3 + "来源地址为空.<br />";
+                errors = errors + "来源地址为空.<br />";
             }
             if (category < 1)
             {
-                str3 = str3 + "分类选择错误.<br />";
+                errors = errors + "分类选择错误.<br />";
             }
             if (!string.IsNullOrEmpty(url))
             {
                 if (!Regex.IsMatch(url, "^[a-zA-Z0-9_-]{1,150}\\z", RegexOptions.IgnoreCase))
                 {
-                    str3 = str3 + "日志别名格式错误，只能使用字母、数字、-连字符、_下划线,不超过150个字符.<br />";
+                    errors = errors + "日志别名格式错误，只能使用字母、数字、-连字符、_下划线,不超过150个字符.<br />";
                 }
                 if ((url != blog.url) && Service.Blog.Exist(Provider, url))
                 {
-                    str3 = str3 + "日志别名已经存在，请重新输入.<br />";
+                    errors = errors + "日志别名已经存在，请重新输入.<br />";
                 }
             }
-            if (!string.IsNullOrEmpty(str3))
+            if (!string.IsNullOrEmpty(errors))
             {
-                return base.Message("您提交的数据错误", str3, MessageIcon.Error);
+                return base.Message("您提交的数据错误", errors, MessageIcon.Error);
             }
             blog.categoryid = category;
             blog.come = Text.HtmlEncode(come);
@@ -492,16 +492,16 @@ namespace BeldeRia.Core.Mvc.Controllers
             string cache = ObjectCache.Get(key) as string;
             if (string.IsNullOrEmpty(cache))
             {
-                string data = base.Url.Content(("~/skins/" + Service.Config.Get(Provider).skinpath) + "/");
-                string str4 = data + "js/" + path + ".js";
-                string path2 = base.Server.MapPath(str4);
+                string skinUrl = base.Url.Content(("~/skins/" + Service.Config.Get(Provider).skinpath) + "/");
+                string jsUrl = skinUrl + "js/" + path + ".js";
+                string jsFile = base.Server.MapPath(jsUrl);
                 StringBuilder builder = null;
-                using (FileStream stream = new FileStream(path2, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (FileStream stream = new FileStream(jsFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     StreamReader reader = new StreamReader(stream);
                     builder = new StringBuilder(reader.ReadToEnd());
                 }
-                builder.Replace("{$skinpath}", data);
+                builder.Replace("{$skinpath}", skinUrl);
                 cache = builder.ToString();
                 ObjectCache.Insert(key, cache);
             }
@@ -535,12 +535,12 @@ namespace BeldeRia.Core.Mvc.Controllers
         [NonAction]
         private void FillArchive(DateTime startTime, DateTime endTime, int page)
         {
-            int num = Service.Blog.CountFromDateTime(Provider, startTime, endTime, BlogState.Show);
-            if (num < 1)
+            int count = Service.Blog.CountFromDateTime(Provider, startTime, endTime, BlogState.Show);
+            if (count < 1)
             {
                 throw new Exception("你提交的时间段没有日志.");
             }
-            base.ViewData["recordcount"] = num;
+            base.ViewData["recordcount"] = count;
             base.ViewData.Model = Service.Blog.Get(Provider, startTime, endTime, Service.Config.Get(Provider).blogpage, page, BlogState.Show);
             base.ViewData["selectdate"] = startTime;
             base.ViewData["calendardata"] = CalendarCache.Get(Provider, startTime.Year, startTime.Month);
@@ -558,19 +558,19 @@ namespace BeldeRia.Core.Mvc.Controllers
 
         public ActionResult LinkPost()
         {
-            string str = base.Request.Form["linkname"];
-            string str2 = base.Request.Form["linkurl"];
-            string str3 = base.Request.Form["linkimage"];
-            string str4 = base.Request.Form["code"];
-            str = (str == null) ? string.Empty : str.Trim();
-            str2 = (str2 == null) ? string.Empty : str2.Trim();
-            str3 = (str3 == null) ? string.Empty : str3.Trim();
-            str4 = (str4 == null) ? string.Empty : str4.Trim();
-            if (string.IsNullOrEmpty(str) || string.IsNullOrEmpty(str2))
+            string linkname = base.Request.Form["linkname"];
+            string linkurl = base.Request.Form["linkurl"];
+            string linkimage = base.Request.Form["linkimage"];
+            string code = base.Request.Form["code"];
+            linkname = (linkname == null) ? string.Empty : linkname.Trim();
+            linkurl = (linkurl == null) ? string.Empty : linkurl.Trim();
+            linkimage = (linkimage == null) ? string.Empty : linkimage.Trim();
+            code = (code == null) ? string.Empty : code.Trim();
+            if (string.IsNullOrEmpty(linkname) || string.IsNullOrEmpty(linkurl))
             {
                 return base.Message("数据输入不完整", "连接名或者链接地址为空,请重新填写.", MessageIcon.Error);
             }
-            if (string.IsNullOrEmpty(str4))
+            if (string.IsNullOrEmpty(code))
             {
                 return base.Message("未输入验证码", "请输入验证码.", MessageIcon.Error);
             }
@@ -579,17 +579,17 @@ namespace BeldeRia.Core.Mvc.Controllers
             {
                 return base.Message("验证码过期", "验证码过期,请返回重新输入.", MessageIcon.Error);
             }
-            if (Text.ToMD5(str4.ToLower()) != cookie.Value)
+            if (Text.ToMD5(code.ToLower()) != cookie.Value)
             {
                 return base.Message("验证码错误", "验证码输入错误,请返回重新上输入.", MessageIcon.Error);
             }
             base.Response.Cookies.Remove(WebConfig.PrefixKey + "CheckCode");
             base.Response.Cookies.Add(new HttpCookie(WebConfig.PrefixKey + "CheckCode") { Expires = DateTime.Now.AddDays(-1.0) });
             lb_friendlink entity = new lb_friendlink();
-            entity.name = str;
-            entity.url = str2;
-            entity.image = str3;
-            entity.intro = str;
+            entity.name = linkname;
+            entity.url = linkurl;
+            entity.image = linkimage;
+            entity.intro = linkname;
             entity.isimg = false;
             entity.isshow = false;
             Service.FriendLink.Insert(Provider, entity);
@@ -668,45 +668,45 @@ namespace BeldeRia.Core.Mvc.Controllers
             bool.TryParse(base.Request.Form["istemp"], out istemp);
             bool.TryParse(base.Request.Form["islock"], out islock);
             bool.TryParse(base.Request.Form["istop"], out istop);
-            string str3 = string.Empty;
+            string errors = string.Empty;
             if (string.IsNullOrEmpty(title))
             {
-                str3 = str3 + "您提交的标题为空.<br />";
+                errors = errors + "您提交的标题为空.<br />";
             }
             if (string.IsNullOrEmpty(content))
             {
-                str3 = str3 + "您提交的正文为空.<br />";
+                errors = errors + "您提交的正文为空.<br />";
             }
             if (string.IsNullOrEmpty(intro))
             {
-                str3 = str3 + "您提交的简介为空.<br />";
+                errors = errors + "您提交的简介为空.<br />";
             }
             if (string.IsNullOrEmpty(come))
             {
-                str3 = str3 + "文章来源为空.<br />";
+                errors = errors + "文章来源为空.<br />";
             }
             if (string.IsNullOrEmpty(comeurl))
             {
-                str3 = str3 + "来源地址为空.<br />";
+                errors = errors + "来源地址为空.<br />";
             }
             if (category < 1)
             {
-                str3 = str3 + "分类选择错误.<br />";
+                errors = errors + "分类选择错误.<br />";
             }
             if (!string.IsNullOrEmpty(url))
             {
                 if (!Regex.IsMatch(url, "^[a-zA-Z0-9_-]{1,150}\\z", RegexOptions.IgnoreCase))
                 {
-                    str3 = str3 + "日志别名格式错误，只能使用字母、数字、-连字符、_下划线,不超过150个字符.<br />";
+                    errors = errors + "日志别名格式错误，只能使用字母、数字、-连字符、_下划线,不超过150个字符.<br />";
                 }
                 if (Service.Blog.Exist(Provider, url))
                 {
-                    str3 = str3 + "日志别名已经存在，请重新输入.<br />";
+                    errors = errors + "日志别名已经存在，请重新输入.<br />";
                 }
             }
-            if (!string.IsNullOrEmpty(str3))
+            if (!string.IsNullOrEmpty(errors))
             {
-                return base.Message("您提交的数据错误", str3, MessageIcon.Error);
+                return base.Message("您提交的数据错误", errors, MessageIcon.Error);
             }
             lb_blog entity = new lb_blog();
             entity.categoryid = category;
