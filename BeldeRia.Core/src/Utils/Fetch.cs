@@ -110,15 +110,15 @@ namespace BeldeRia.Core.Utils
         {
             get
             {
-                string str = HttpContext.Current.Request.Url.Host.ToLower().Trim();
-                string[] str2 = str.Split('.');
+                string host = HttpContext.Current.Request.Url.Host.ToLower().Trim();
+                string[] labels = host.Split('.');
                 //如果是IP则直接返回
-                if (str2.Length < 3 || Regex.IsMatch(str, @"^[0-9]{1,3}.[0-9]{1,3}.[0-9]{1,3}.[0-9]{1,3}$"))
-                    return str;
-                string str1 = str.Remove(0, str.IndexOf(".") + 1);
-                if (str1.StartsWith("com.") || str1.StartsWith("net.") || str1.StartsWith("org.") || str1.StartsWith("gov."))
-                    return str;
-                return str1;
+                if (labels.Length < 3 || Regex.IsMatch(host, @"^[0-9]{1,3}.[0-9]{1,3}.[0-9]{1,3}.[0-9]{1,3}$"))
+                    return host;
+                string parentDomain = host.Remove(0, host.IndexOf(".") + 1);
+                if (parentDomain.StartsWith("com.") || parentDomain.StartsWith("net.") || parentDomain.StartsWith("org.") || parentDomain.StartsWith("gov."))
+                    return host;
+                return parentDomain;
             }
         }
 
@@ -376,16 +376,16 @@ namespace BeldeRia.Core.Utils
                     {
                         return "Netscape";
                     }
-                    string[] str = agent.Split(';');
-                    if (str.Length > 1)
+                    string[] parts = agent.Split(';');
+                    if (parts.Length > 1)
                     {
-                        if (str[1].Trim() == "u")
+                        if (parts[1].Trim() == "u")
                         {
                             return "Mozilla";
                         }
-                        if (str[1].IndexOf("msie") != -1)
+                        if (parts[1].IndexOf("msie") != -1)
                         {
-                            return str[1].Replace("msie", "IE").Trim();
+                            return parts[1].Replace("msie", "IE").Trim();
                         }
                     }
                 }
