@@ -599,7 +599,7 @@ namespace BeldeRia.Core.Mvc.Controllers
         [ActionName("list"), AcceptVerbs(HttpVerbs.Get)]
         public ActionResult List(int? category, string url, int? page)
         {
-            lb_category category2;
+            lb_category urlCategory;
             category = (category == null) ? 0 : category.Value;
             page = (page == null) ? 1 : page.Value;
             if (page.Value < 1)
@@ -608,10 +608,10 @@ namespace BeldeRia.Core.Mvc.Controllers
             }
             if (!string.IsNullOrEmpty(url))
             {
-                category2 = Service.Category.Get(Provider).FirstOrDefault<lb_category>(e => e.showurl == url);
-                if (category2 != null)
+                urlCategory = Service.Category.Get(Provider).FirstOrDefault<lb_category>(e => e.showurl == url);
+                if (urlCategory != null)
                 {
-                    category = category2.id;
+                    category = urlCategory.id;
                 }
             }
             if (category.Value < 1)

@@ -300,20 +300,20 @@ namespace BeldeRia.Core.WebService.MetaBlog
                             type = fileUpload.ExtName
                         };
                         BeldeRia.Core.Service.File.Insert(provider, model);
-                        lb_file model1 = BeldeRia.Core.Service.File.Get(provider, 1, 1)[0];
+                        lb_file savedFile = BeldeRia.Core.Service.File.Get(provider, 1, 1)[0];
 
                         UrlData data = new UrlData()
                         {
-                            url = ReplacePath(provider, Url.Action("file", "blog", new { id = model1.id }))
+                            url = ReplacePath(provider, Url.Action("file", "blog", new { id = savedFile.id }))
                         };
                         return data;
                     }
                 }
-                UrlData data1 = new UrlData()
+                UrlData logoData = new UrlData()
                 {
                     url = ReplacePath(provider, Config.Get(provider).logo)
                 };
-                return data1;
+                return logoData;
             }
         }
 
