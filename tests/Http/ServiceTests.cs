@@ -75,6 +75,8 @@ namespace BeldeRia.Tests.Http
             service.AddBlog(token, blog);
             Assert.Equal(count + 1, service.CountBlog(null, BlogState.Show));
             Assert.Equal(posts + 1, service.GetState().blognum);
+            // no state flag lists every post
+            Assert.NotEmpty(service.GetBlogList(null, 1, BlogState.None));
             int id = service.SearchBlogListByTitle("Dan's", 1, BlogState.Show).Single().id;
             Assert.Equal("服务正文", service.GetBlog(id).content);
 
