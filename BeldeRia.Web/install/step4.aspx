@@ -23,7 +23,8 @@
                 }
                 if (r == null) r = { Result: false, Message: "<span class=\"checkerror\">" + queries[i] + ": 服务器返回错误.</span>" };
                 messages.innerHTML += r.Message + "<br />";
-                if (r.Result) runQuery(i + 1);
+                // 修改web.config后程序会重新启动: 等它开始重新启动再建数据库, 否则建库可能在旧的程序里做了一半
+                if (r.Result) setTimeout(function () { runQuery(i + 1); }, queries[i] == "webconfig" ? 5000 : 0);
                 else document.getElementById("finish").innerHTML = "<span class=\"checkerror\">安装失败, 请修正后重试.</span>";
             };
             xhr.send();

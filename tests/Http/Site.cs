@@ -97,6 +97,8 @@ namespace BeldeRia.Tests.Http
                 messages += query + ": " + reply.Text + "\n";
                 if (!reply.Text.Contains("\"Result\":true"))
                     break;
+                if (query == "webconfig")
+                    Thread.Sleep(5000);
             }
             return messages;
         }
