@@ -50,7 +50,8 @@ namespace BeldeRia.Tests.Http
             Assert.Equal(new byte[] { 1, 2, 3, 4 }, site.Site.NewBrowser().Get(new Uri(url).AbsolutePath).Bytes);
             // the file's address, as the editor got it, is stored relative and read back once prefixed; no category keeps the old one
             string picture = "<img src=\"" + url + "\" />";
-            var edit = new Dictionary<string, object> { { "title", title }, { "description", picture }, { "categories", new object[0] } };
+            var edit = Post(title, picture);
+            edit["categories"] = new object[0];
             Assert.Equal("1", XmlRpc.Call(editor, endpoint, "metaWeblog.editPost", id, "admin", "admin123", edit, true).Value);
             Assert.Equal(picture, XmlRpc.Member(XmlRpc.Call(editor, endpoint, "metaWeblog.getPost", id, "admin", "admin123"), "description"));
 
