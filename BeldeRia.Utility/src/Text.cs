@@ -4,6 +4,7 @@ using System.Text;
 using System.Web;
 using System.Text.RegularExpressions;
 using System.Web.Security;
+using Ganss.Xss;
 
 namespace BeldeRia.Utility
 {
@@ -108,7 +109,7 @@ namespace BeldeRia.Utility
                 s = Regex.Replace(s, "(<[^>]*?)(?<=[\\s/\"'])on[a-zA-Z]+\\s*=\\s*(\"[^\"]*\"|'[^']*'|[^\\s>]*)", "$1", RegexOptions.IgnoreCase);
                 s = Regex.Replace(s, "(<[^>]*?)(java|vb)\\s*script\\s*:", "$1", RegexOptions.IgnoreCase);
             } while (s != prev);
-            return s;
+            return new HtmlSanitizer().Sanitize(s);
         }
 
         public static string RemoveHtml(this string s)

@@ -51,7 +51,7 @@ namespace BeldeRia.Tests.Http
             Assert.Equal("您无权使用该用户名.", guest.Post("/blog/commentpost/" + id, "username", "admin", "code", guest.Captcha(), "content", "x").Message);
             Browser user = site.Register("commenter", "pw1234");
             Assert.Equal("提交评论成功.", user.Post("/blog/commentpost/" + id, "username", "commenter", "code", user.Captcha(), "content", "用户评论").Message);
-            Assert.Equal("提交评论成功.", site.Admin.Post("/blog/commentpost/" + id, "username", "admin", "code", site.Admin.Captcha(), "content", "<b>管理员</b>", "html", "true").Message);
+            Assert.Equal("提交评论成功.", site.Admin.Post("/blog/commentpost/" + id, "username", "admin", "code", site.Admin.Captcha(), "content", "<b onclick=\"like()\" onmouseover=\"hint()\">管理员</b>", "html", "true").Message);
 
             Page post = site.Admin.Get("/blog/view/" + id);
             Assert.Contains("<div>说 * 了 &lt;i&gt;斜体&lt;/i&gt;</div>", post.Text);

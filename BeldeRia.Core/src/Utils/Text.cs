@@ -5,6 +5,7 @@ using System.Web;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Web.Security;
+using Ganss.Xss;
 
 namespace BeldeRia.Core.Utils
 {
@@ -186,7 +187,7 @@ namespace BeldeRia.Core.Utils
         {
             s = Regex.Replace(s, "<\\s*(\\/?)\\s*(script|i?frame|style|html|body|title|link|meta|object|\\?|\\%)([^>]*?)>", string.Empty, RegexOptions.IgnoreCase);
             s = Regex.Replace(s, "(<[^>]*)on[a-zA-Z]+\\s*=([^>]*>)", "$1>", RegexOptions.IgnoreCase);
-            return s;
+            return new HtmlSanitizer().Sanitize(s);
         }
 
         /// <summary>
