@@ -92,14 +92,15 @@ namespace BeldeRia.Tests.Http
 
         /// <summary>
         /// Loads the captcha of blog/code, then answers it. A test cannot read the image, so it puts the
-        /// hash of its own answer in the captcha cookie, as the browser would hold the one the image shows.
+        /// hash of its own answer, keyed with the site's user key, in the captcha cookie, as the browser
+        /// would hold the one the image shows.
         /// </summary>
-        public string Captcha(string answer = "abc12")
+        public string Captcha(string answer = "abc12", string key = Site.PasswordKey)
         {
             Page image = Get("/blog/code" + Extend);
             if (image.Status != 200 || Cookie("belderiaCheckCode") == null)
                 throw new InvalidOperationException("blog/code gave no captcha");
-            cookies.Add(new Uri(Base), new Cookie("belderiaCheckCode", Text.ToMD5(answer)));
+            cookies.Add(new Uri(Base), new Cookie("belderiaCheckCode", Text.ToMD5(answer + key)));
             return answer;
         }
 

@@ -9,6 +9,8 @@ namespace BeldeRia.Tests.Http
     /// <summary>The site served by ./site.sh in its own run folder, emptied first, and port.</summary>
     public class Site : IDisposable
     {
+        /// <summary>The user key the install enters; the site keys its captcha cookie with it.</summary>
+        public const string PasswordKey = "userkey1";
         public static readonly string Root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(Site).Assembly.Location), "..", "..", ".."));
         public readonly string RunDir;
         public readonly string Base;
@@ -79,7 +81,7 @@ namespace BeldeRia.Tests.Http
                 "ctl00$installContent$setup_update_skin", "on",
                 "ctl00$installContent$rotute_selectext", extend,
                 "ctl00$installContent$route_enableshort", shortRoutes ? "on" : "",
-                "ctl00$installContent$setup_passwordkey", "userkey1",
+                "ctl00$installContent$setup_passwordkey", PasswordKey,
                 "ctl00$installContent$setup_adminpasswordkey", "adminkey",
                 "ctl00$installContent$setup_prefixkey", "belderia",
                 "ctl00$installContent$step3_next", "x");

@@ -42,6 +42,8 @@ namespace BeldeRia.Tests.Http
             site.Register("keeper", "pw1234");
             Browser browser = site.Site.NewBrowser();
             Assert.Equal("用户登陆错误", browser.Post("/user/checklogin", "username", "keeper", "password", "bad", "code", browser.Captcha(), "savetime", "0").Message);
+            // a captcha cookie that the client hashed itself, without the site's key, is refused
+            Assert.Equal("验证码错误", browser.Post("/user/checklogin", "username", "keeper", "password", "pw1234", "code", browser.Captcha("abc12", ""), "savetime", "0").Message);
             DateTime[] expires = { DateTime.MinValue, DateTime.Now.AddDays(1), DateTime.Now.AddMonths(1), DateTime.Now.AddYears(1) };
             for (int savetime = 0; savetime < expires.Length; savetime++)
             {

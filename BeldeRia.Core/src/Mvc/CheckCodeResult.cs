@@ -22,7 +22,7 @@ namespace BeldeRia.Core.Mvc
             var checkCode = GenerateCheckCode().ToLower();
 
             var cookie = new HttpCookie(WebConfig.PrefixKey + "CheckCode");
-            cookie.Value = Text.ToMD5(checkCode);
+            cookie.Value = Text.ToMD5(checkCode + WebConfig.PasswordKey);
             context.HttpContext.Response.Cookies.Add(cookie);
 
             CreateCheckCodeImage(checkCode.ToUpper(), context.HttpContext.Response);

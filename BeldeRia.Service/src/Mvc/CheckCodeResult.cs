@@ -25,7 +25,7 @@ namespace BeldeRia.Service.Mvc
         {
             string checkCode = GenerateCheckCode().ToLower();//使用小写保证验证的不区分大小写
             HttpCookie responseCookie = new HttpCookie(@WebConfig.PrefixKey + "CheckCode");    //添加一个cookie保存验证码
-            responseCookie.Value = Text.ToMD5(checkCode);
+            responseCookie.Value = Text.ToMD5(checkCode + WebConfig.PasswordKey);
             context.HttpContext.Response.Cookies.Add(responseCookie);
             CreateCheckCodeImage(checkCode.ToUpper(), context.HttpContext.Response);
         }

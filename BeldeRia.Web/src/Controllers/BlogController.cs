@@ -339,7 +339,7 @@ namespace BeldeRia.Web.Controllers {
             if (verifyCookie == null) {
                 return this.Message("验证码过期", "验证码过期,请返回重新输入.", MessageIcon.Error);
             }
-            if (Text.ToMD5(verifycode.ToLower()) != verifyCookie.Value) {
+            if (Text.ToMD5(verifycode.ToLower() + WebConfig.PasswordKey) != verifyCookie.Value) {
                 return this.Message("验证码错误", "验证码输入错误,请返回重新上输入.", MessageIcon.Error);
             }
             this.Response.Cookies.Remove(WebConfig.PrefixKey + "CheckCode");
@@ -769,7 +769,7 @@ namespace BeldeRia.Web.Controllers {
             if (verifyCookie == null) {
                 return this.Message("验证码过期", "验证码过期,请返回重新输入.", MessageIcon.Error);
             }
-            if (Text.ToMD5(verifycode.ToLower()) != verifyCookie.Value) {
+            if (Text.ToMD5(verifycode.ToLower() + WebConfig.PasswordKey) != verifyCookie.Value) {
                 return this.Message("验证码错误", "验证码输入错误,请返回重新上输入.", MessageIcon.Error);
             }
             this.Response.Cookies.Remove(WebConfig.PrefixKey + "CheckCode");

@@ -81,7 +81,7 @@ namespace BeldeRia.Web.Controllers
             {
                 return Message("验证码过期", "验证码过期,请返回重新输入.", MessageIcon.Error);
             }
-            if (Text.ToMD5(code.ToLower()) != storeCode.Value)
+            if (Text.ToMD5(code.ToLower() + WebConfig.PasswordKey) != storeCode.Value)
             {
                 return Message("验证码错误", "验证码输入错误,请返回重新上输入.", MessageIcon.Error);
             }
@@ -298,7 +298,7 @@ namespace BeldeRia.Web.Controllers
             {
                 return Message("验证码过期", "验证码过期,请返回重新输入.", MessageIcon.Error);
             }
-            if (Text.ToMD5(checkcode.ToLower()) != storeCode.Value)
+            if (Text.ToMD5(checkcode.ToLower() + WebConfig.PasswordKey) != storeCode.Value)
             {
                 return Message("验证码错误", "验证码输入错误,请返回重新上输入.", MessageIcon.Error);
             }

@@ -177,7 +177,7 @@ namespace BeldeRia.Core.Mvc.Controllers
             {
                 return base.Message("验证码过期", "验证码过期,请返回重新输入.", MessageIcon.Error);
             }
-            if (Text.ToMD5(checkCode.ToLower()) != cookie.Value)
+            if (Text.ToMD5(checkCode.ToLower() + WebConfig.PasswordKey) != cookie.Value)
             {
                 return base.Message("验证码错误", "验证码输入错误,请返回重新上输入.", MessageIcon.Error);
             }
@@ -579,7 +579,7 @@ namespace BeldeRia.Core.Mvc.Controllers
             {
                 return base.Message("验证码过期", "验证码过期,请返回重新输入.", MessageIcon.Error);
             }
-            if (Text.ToMD5(code.ToLower()) != cookie.Value)
+            if (Text.ToMD5(code.ToLower() + WebConfig.PasswordKey) != cookie.Value)
             {
                 return base.Message("验证码错误", "验证码输入错误,请返回重新上输入.", MessageIcon.Error);
             }

@@ -92,7 +92,7 @@ namespace BeldeRia.Core.Mvc.Controllers
                 return this.Message("验证码过期", "验证码过期,请返回重新输入.", MessageIcon.Error);
             }
 
-            if (code.ToLower().ToMD5() != checkCode.Value)
+            if ((code.ToLower() + WebConfig.PasswordKey).ToMD5() != checkCode.Value)
             {
                 return this.Message("验证码错误", "验证码输入错误,请返回重新上输入.", MessageIcon.Error);
             }
@@ -336,7 +336,7 @@ namespace BeldeRia.Core.Mvc.Controllers
                 return this.Message("验证码过期", "验证码过期,请返回重新输入.", MessageIcon.Error);
             }
 
-            if (chekcode.ToLower().ToMD5() != checkCode.Value)
+            if ((chekcode.ToLower() + WebConfig.PasswordKey).ToMD5() != checkCode.Value)
             {
                 return this.Message("验证码错误", "验证码输入错误,请返回重新上输入.", MessageIcon.Error);
             }
