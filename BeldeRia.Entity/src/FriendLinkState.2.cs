@@ -104,7 +104,7 @@ namespace BeldeRia.Entity
             //
             if (state.Test(FriendLinkState.Image))
             {
-                where.Append(" and [isimage]=1");
+                where.Append(" and [isimg]=1");
             }
 
             //
@@ -128,7 +128,7 @@ namespace BeldeRia.Entity
             //
             if (state.Test(FriendLinkState.NoImage))
             {
-                where.Append(" and [isimage]=0");
+                where.Append(" and [isimg]=0");
             }
 
             //
@@ -163,7 +163,7 @@ namespace BeldeRia.Entity
             //
             // 返回
             //
-            return state.CreateSqlServerWhere(string.Empty);
+            return state.CreateSqlServerWhere("1=1");
         }
     }
 }

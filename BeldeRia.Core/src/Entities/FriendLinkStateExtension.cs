@@ -26,7 +26,7 @@ namespace BeldeRia.Core.Entities
 
             if (Test(state, FriendLinkState.Image))
             {
-                where.Append(" and [isimage]=1");
+                where.Append(" and [isimg]=1");
             }
 
             if (Test(state, FriendLinkState.Index))
@@ -41,7 +41,7 @@ namespace BeldeRia.Core.Entities
 
             if (Test(state, FriendLinkState.NoImage))
             {
-                where.Append(" and [isimage]=0");
+                where.Append(" and [isimg]=0");
             }
 
             if (Test(state, FriendLinkState.NoIndex))
@@ -59,7 +59,7 @@ namespace BeldeRia.Core.Entities
 
         public static string CreateSqlServerWhere(this FriendLinkState state)
         {
-            return CreateSqlServerWhere(state, string.Empty);
+            return CreateSqlServerWhere(state, "1=1");
         }
     }
 }
