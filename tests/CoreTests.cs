@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using BeldeRia.Core.Data;
 using BeldeRia.Core.Entities;
 using BeldeRia.Core.Service;
 using BeldeRia.Core.Utils;
@@ -42,6 +43,24 @@ namespace BeldeRia.Tests
         public void PostIsListedCountedAndReadWithCategoryAndTags()
         {
             Assert.Equal("1|1|第一篇|默认分类|mono,sqlite|1|1|1", SiteHost.Create().Run(PostAndRead));
+        }
+
+        static string DeleteUserAndFilterLinks()
+        {
+            lb_user user = AddUser("leaver", "secret", 2);
+            return SiteHost.WithProvider(p =>
+            {
+                BlogUser.Delete(p, user.id);
+                FriendLink.Insert(p, new lb_friendlink { name = "友站", url = "http://friend.example/", image = "", isshow = true });
+                return string.Join("|", ProviderManager.Factory.UserInfo.GetFromUserID(p, user.id) == null,
+                    FriendLink.GetFromDatabase(p, FriendLinkState.Show | FriendLinkState.NoImage).Count, FriendLink.GetFromDatabase(p, FriendLinkState.None).Count);
+            });
+        }
+
+        [Fact]
+        public void DeletedUserTakesItsProfileAndLinksFilterByState()
+        {
+            Assert.Equal("True|1|1", SiteHost.Create().Run(DeleteUserAndFilterLinks));
         }
     }
 }

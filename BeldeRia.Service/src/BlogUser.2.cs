@@ -131,7 +131,7 @@ namespace BeldeRia.Service {
             provider.BeginTransaction();
             try {
                 ProviderManager.Factory.User.Delete(provider, id);
-                ProviderManager.Factory.UserInfo.GetFromUserID(provider, id);
+                ProviderManager.Factory.UserInfo.DeleteFromUserID(provider, id);
 
                 var state = State.Get(provider);
                 state.usernum -= 1;

@@ -197,7 +197,7 @@ namespace BeldeRia.Service
             try
             {
                 ProviderManager.Factory.User.Delete(provider, id);
-                ProviderManager.Factory.UserInfo.GetFromUserID(provider, id);
+                ProviderManager.Factory.UserInfo.DeleteFromUserID(provider, id);
 
                 lb_state state = State.Get(provider);
                 state.usernum -= 1;

@@ -239,7 +239,7 @@ namespace BeldeRia.Core.Service
             try
             {
                 ProviderManager.Factory.User.Delete(provider, id);
-                ProviderManager.Factory.UserInfo.GetFromUserID(provider, id);
+                ProviderManager.Factory.UserInfo.DeleteFromUserID(provider, id);
                 lb_state state = BeldeRia.Core.Service.State.Get(provider);
                 state.usernum--;
                 BeldeRia.Core.Service.State.Update(provider, state);
