@@ -86,12 +86,12 @@ namespace BeldeRia.Service
                     int trackcount = 0, commentcount = 0;                    
                     foreach (var blog in list)
                     {
+                        trackcount += ProviderManager.Factory.Track.CountFromBlogID(provider, blog.id);
+                        commentcount += ProviderManager.Factory.Comment.Count(provider, blog.id, CommentState.Recycle);
+
                         ProviderManager.Factory.Blog.Delete(provider, blog.id);
                         ProviderManager.Factory.Comment.DeleteFromBlogID(provider, blog.id);
                         ProviderManager.Factory.Track.DeleteFromBlogID(provider, blog.id);
-
-                        trackcount += ProviderManager.Factory.Track.CountFromBlogID(provider, blog.id);
-                        commentcount += ProviderManager.Factory.Comment.Count(provider, blog.id, CommentState.Recycle);
 
                         // 更新存档.
                         lb_archive ar = Archive.Get(provider).Single(a => a.year == blog.posttime.Year && a.month == blog.posttime.Month);
