@@ -107,6 +107,7 @@ namespace BeldeRia.Service
 				foreach (lb_user user in userlist)
 				{
 					user.typeid = 2;
+					ProviderManager.Factory.User.Update(provider, user);
 				}
 				ProviderManager.Factory.UserType.Delete(provider, id);
 				provider.Commit();
