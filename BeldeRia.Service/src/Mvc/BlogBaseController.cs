@@ -271,9 +271,8 @@ namespace BeldeRia.Service.Mvc
             lb_config config = Config.Get(this.Provider);
             //检查cookie
             var infoCookie = filterContext.HttpContext.Request.Cookies[WebConfig.PrefixKey + "VisitInfomation"];
-            // The default of one year ago means a first visit always counts a hit and passes the
-            // post-rate check; a cookie that cannot be parsed becomes DateTime.MinValue and is
-            // treated the same way.
+            // The default of one year ago means a first visit always counts a hit; a cookie that
+            // cannot be parsed becomes DateTime.MinValue and is treated the same way.
             DateTime hitDate = DateTime.Now.AddYears(-1);
             if (infoCookie != null)
             {
@@ -292,8 +291,7 @@ namespace BeldeRia.Service.Mvc
                 isSave = true;
             }
 
-            // The cookie now holds the current time, while hitDate still holds the previous
-            // request's time for the post-rate check below.
+            // The cookie now holds the current time.
             infoCookie.Value = DateTime.Now.ToString();
             filterContext.HttpContext.Response.Cookies.Add(infoCookie);
 
@@ -302,12 +300,14 @@ namespace BeldeRia.Service.Mvc
             //检查对方Post时间(通过Cookie可以进行简单的限制)
             if (config.posttime > 0)
             {
-                // Only requests with form fields are limited, but the time is measured from any
-                // earlier request; with posttime 30 and a page view 10 seconds ago, 10 < 30, so
-                // the post is refused.
+                // Only requests with form fields are limited, and the time is measured from the
+                // last accepted post, which the PostTime cookie holds, not from the last page view.
                 if (base.Request.Form.Count > 0)//如果以Form提交数据
                 {
-                    if ((DateTime.Now - hitDate).TotalSeconds < config.posttime)
+                    HttpCookie postCookie = filterContext.HttpContext.Request.Cookies[WebConfig.PrefixKey + "PostTime"];
+                    DateTime postDate = DateTime.MinValue;
+                    if (postCookie != null) DateTime.TryParse(postCookie.Value, out postDate);
+                    if ((DateTime.Now - postDate).TotalSeconds < config.posttime)
                     {
                         MessageEntity temp = new MessageEntity();
                         temp.Title = "无法提交数据";
@@ -321,7 +321,10 @@ namespace BeldeRia.Service.Mvc
                         view.ViewName = "message";
                         filterContext.Result = view;
                     }
-
+                    else
+                    {
+                        filterContext.HttpContext.Response.Cookies.Add(new HttpCookie(WebConfig.PrefixKey + "PostTime", DateTime.Now.ToString()));
+                    }
                 }
             }
 
