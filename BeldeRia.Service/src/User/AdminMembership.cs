@@ -25,7 +25,7 @@ namespace BeldeRia.Service.User
             lb_user user = new lb_user();
             user.id = User.id;
             user.name = User.name;
-            user.password = User.password;
+            user.password = string.Empty;
             user.postnum = User.postnum;
             user.typeid = User.typeid;
             cookie.Value = SecurityCookie.EncryptToBase64(user, WebConfig.AdminPasswordKey);

@@ -110,7 +110,7 @@ namespace BeldeRia.Service.User {
             lb_user user = new lb_user();
             user.id = this.User.id;
             user.name = this.User.name;
-            user.password = this.User.password;
+            user.password = string.Empty;
             user.postnum = this.User.postnum;
             user.typeid = this.User.typeid;
 
@@ -221,7 +221,7 @@ namespace BeldeRia.Service.User {
             lb_user user = new lb_user();
             user.id = this.User.id;
             user.name = this.User.name;
-            user.password = this.User.password;
+            user.password = string.Empty;
             user.postnum = this.User.postnum;
             user.typeid = this.User.typeid;
 
