@@ -9,7 +9,7 @@ namespace BeldeRia.Tests.Http
     /// <summary>The site served by ./site.sh in its own run folder, emptied first, and port.</summary>
     public class Site : IDisposable
     {
-        /// <summary>The user key the install enters; the site keys its captcha cookie with it.</summary>
+        /// <summary>The user key the install enters; the site keys its login and captcha cookies with it.</summary>
         public const string PasswordKey = "userkey1";
         public static readonly string Root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(Site).Assembly.Location), "..", "..", ".."));
         public readonly string RunDir;

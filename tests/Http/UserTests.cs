@@ -49,7 +49,7 @@ namespace BeldeRia.Tests.Http
             {
                 Page page = browser.Post("/user/checklogin", "username", "keeper", "password", "pw1234", "code", browser.Captcha(), "savetime", savetime.ToString());
                 Assert.Equal("登陆成功", page.Message);
-                Assert.Equal(string.Empty, SecurityCookie.DecryptFromBase64(browser.UserCookie().Value, "userkey1").password);
+                Assert.Equal(string.Empty, SecurityCookie.DecryptFromBase64(browser.UserCookie().Value, Site.PasswordKey).password);
                 DateTime expire = browser.UserCookie().Expires;
                 if (savetime == 0)
                     Assert.Equal(DateTime.MinValue, expire);
