@@ -40,6 +40,10 @@ namespace BeldeRia.Tests.Http
             Assert.Contains(title, site.Site.NewBrowser().Get("/blog/index").Titles);
             Assert.Contains(title, XmlRpc.Members(XmlRpc.Call(editor, endpoint, "metaWeblog.getRecentPosts", "1", "admin", "admin123", 5), "title"));
             Assert.Equal("<p>编辑器正文</p>", XmlRpc.Member(XmlRpc.Call(editor, endpoint, "metaWeblog.getPost", id, "admin", "admin123"), "description"));
+            // publish false keeps the post as a draft: stored under its own id, not listed
+            string draft = XmlRpc.Call(editor, endpoint, "metaWeblog.newPost", "1", "admin", "admin123", Post("草稿" + title, "<p>草稿正文</p>"), false).Value;
+            Assert.Equal("<p>草稿正文</p>", XmlRpc.Member(XmlRpc.Call(editor, endpoint, "metaWeblog.getPost", draft, "admin", "admin123"), "description"));
+            Assert.DoesNotContain("草稿" + title, site.Site.NewBrowser().Get("/blog/index").Titles);
 
             Assert.Equal("1", XmlRpc.Call(editor, endpoint, "metaWeblog.editPost", id, "admin", "admin123", Post(title + "改", "改后的正文"), true).Value);
             Assert.Contains("改后的正文", site.Site.NewBrowser().Get("/blog/view/" + id).Text);

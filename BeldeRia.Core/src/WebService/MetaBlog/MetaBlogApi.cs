@@ -177,40 +177,38 @@ namespace BeldeRia.Core.WebService.MetaBlog {
                     User.Authority authority = new User.Authority();
                     authority.Fill(user.usertype.competence);
                     if (authority.Post) {
-                        if (publish) {
-                            int blogID = ConvertBlogID(postid);
-                            Entities.lb_blog blog = new Entities.lb_blog();
-                            if (post.categories != null && post.categories.Length > 0) {
-                                Entities.lb_category cat = Service.Category.Get(provider).FirstOrDefault(c => c.name == post.categories[0]);
-                                if (cat != null)
-                                    blog.categoryid = cat.id;
-                                else
-                                    throw new Exception("未找到该分类");
-                            }
-                            else {
-                                Entities.lb_category cat = Service.Category.Get(provider).FirstOrDefault(c => !c.isurl);
-                                if (cat != null)
-                                    blog.categoryid = cat.id;
-                                else
-                                    throw new Exception("请先添加分类.");
-                            }
-                            blog.posttime = DateTime.Now;
-                            blog.intro = post.description;
-                            blog.content = RemovePath(provider, post.description);
-                            blog.isshow = true;
-                            blog.postuser = user.name;
-                            blog.title = post.title;
-                            blog.mails = user.id+"|";
-                            blog.come = "本站原创";
-                            blog.comeurl = Service.Config.Get(provider).url;
-                            blog.hits = 0;
-                            Service.Blog.Insert(provider, blog);
-
-                            Cache.ObjectCache.RegexRemove(".*blog.*");
-                            Cache.CalendarCache.Delete(blog.posttime.Year, blog.posttime.Month);
-                            // 新日志的id最大, 即id上限之前的那一篇 (列表首位可能是置顶日志)
-                            return Service.Blog.GetAbout(provider, int.MaxValue).First.id.ToString();
+                        int blogID = ConvertBlogID(postid);
+                        Entities.lb_blog blog = new Entities.lb_blog();
+                        if (post.categories != null && post.categories.Length > 0) {
+                            Entities.lb_category cat = Service.Category.Get(provider).FirstOrDefault(c => c.name == post.categories[0]);
+                            if (cat != null)
+                                blog.categoryid = cat.id;
+                            else
+                                throw new Exception("未找到该分类");
                         }
+                        else {
+                            Entities.lb_category cat = Service.Category.Get(provider).FirstOrDefault(c => !c.isurl);
+                            if (cat != null)
+                                blog.categoryid = cat.id;
+                            else
+                                throw new Exception("请先添加分类.");
+                        }
+                        blog.posttime = DateTime.Now;
+                        blog.intro = post.description;
+                        blog.content = RemovePath(provider, post.description);
+                        blog.isshow = publish;
+                        blog.postuser = user.name;
+                        blog.title = post.title;
+                        blog.mails = user.id+"|";
+                        blog.come = "本站原创";
+                        blog.comeurl = Service.Config.Get(provider).url;
+                        blog.hits = 0;
+                        Service.Blog.Insert(provider, blog);
+
+                        Cache.ObjectCache.RegexRemove(".*blog.*");
+                        Cache.CalendarCache.Delete(blog.posttime.Year, blog.posttime.Month);
+                        // 新日志的id最大, 即id上限之前的那一篇 (列表首位可能是置顶日志)
+                        return Service.Blog.GetAbout(provider, int.MaxValue).First.id.ToString();
                     }
                 }
                 return "0";

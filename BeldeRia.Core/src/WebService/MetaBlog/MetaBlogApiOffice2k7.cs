@@ -225,41 +225,38 @@ namespace BeldeRia.Core.WebService.MetaBlog
                     authority.Fill(user.usertype.competence);
                     if (authority.Post)
                     {
-                        if (publish)
+                        int _postid = this.ConvertBlogID(postid);
+                        lb_blog blog = new lb_blog();
+                        if (post.categories != null && post.categories.Length > 0)
                         {
-                            int _postid = this.ConvertBlogID(postid);
-                            lb_blog blog = new lb_blog();
-                            if (post.categories != null && post.categories.Length > 0)
-                            {
-                                IList<lb_category> category = Category.Get(provider);
-                                lb_category model = category.FirstOrDefault(c => c.name == post.categories[0]);
-                                if (model != null)
-                                    blog.categoryid = model.id;
-                                else throw new Exception("未找到该分类");
-                            }
-                            else
-                            {
-                                lb_category model = Category.Get(provider).FirstOrDefault(c => c.isurl == false);
-                                if (model != null)
-                                    blog.categoryid = model.id;
-                                else throw new Exception("请先添加分类.");
-                            }
-                            blog.posttime = System.DateTime.Now;
-                            blog.intro = post.description;
-                            blog.content = this.RemovePath(provider, post.description);
-                            blog.isshow = true;
-                            blog.postuser = user.name;
-                            blog.title = post.title;
-                            blog.mails = user.id + "|";
-                            blog.come = "本站原创";
-                            blog.comeurl = Config.Get(provider).url;
-                            blog.hits = 0;
-                            Blog.Insert(provider, blog);
-                            BeldeRia.Core.Cache.ObjectCache.RegexRemove(".*blog.*");
-                            BeldeRia.Core.Cache.CalendarCache.Delete(blog.posttime.Year, blog.posttime.Month);
-                            // 新日志的id最大, 即id上限之前的那一篇 (列表首位可能是置顶日志)
-                            return Blog.GetAbout(provider, int.MaxValue).First.id.ToString();
+                            IList<lb_category> category = Category.Get(provider);
+                            lb_category model = category.FirstOrDefault(c => c.name == post.categories[0]);
+                            if (model != null)
+                                blog.categoryid = model.id;
+                            else throw new Exception("未找到该分类");
                         }
+                        else
+                        {
+                            lb_category model = Category.Get(provider).FirstOrDefault(c => c.isurl == false);
+                            if (model != null)
+                                blog.categoryid = model.id;
+                            else throw new Exception("请先添加分类.");
+                        }
+                        blog.posttime = System.DateTime.Now;
+                        blog.intro = post.description;
+                        blog.content = this.RemovePath(provider, post.description);
+                        blog.isshow = publish;
+                        blog.postuser = user.name;
+                        blog.title = post.title;
+                        blog.mails = user.id + "|";
+                        blog.come = "本站原创";
+                        blog.comeurl = Config.Get(provider).url;
+                        blog.hits = 0;
+                        Blog.Insert(provider, blog);
+                        BeldeRia.Core.Cache.ObjectCache.RegexRemove(".*blog.*");
+                        BeldeRia.Core.Cache.CalendarCache.Delete(blog.posttime.Year, blog.posttime.Month);
+                        // 新日志的id最大, 即id上限之前的那一篇 (列表首位可能是置顶日志)
+                        return Blog.GetAbout(provider, int.MaxValue).First.id.ToString();
                     }
                 }
                 return "0";
