@@ -288,44 +288,42 @@ namespace BeldeRia.Service.WebService.MetaBlog
                         authority.Fill(user.usertype.competence);
                         if (authority.Post)
                         {
-                            if (publish)
+                            int blogID = this.ConvertBlogID(postid);
+                            var blog = new BeldeRia.Entity.lb_blog();
+                            if (post.categories != null && post.categories.Length > 0)
                             {
-                                int blogID = this.ConvertBlogID(postid);
-                                var blog = new BeldeRia.Entity.lb_blog();
-                                if (post.categories != null && post.categories.Length > 0)
-                                {
-                                    var cates = Category.Get(provider);
-                                    var cate = cates.FirstOrDefault(c => c.name == post.categories[0]);
-                                    if (cate != null)
-                                        blog.categoryid = cate.id;
-                                    else
-                                        throw new Exception("未找到该分类");
-                                }
+                                var cates = Category.Get(provider);
+                                var cate = cates.FirstOrDefault(c => c.name == post.categories[0]);
+                                if (cate != null)
+                                    blog.categoryid = cate.id;
                                 else
-                                {
-                                    var cate = Category.Get(provider).FirstOrDefault(c => !c.isurl);
-                                    if (cate != null)
-                                        blog.categoryid = cate.id;
-                                    else
-                                        throw new Exception("请先添加分类.");
-                                }
-                                blog.posttime = DateTime.Now;
-                                blog.intro = post.description;
-                                blog.content = post.description;
-                                blog.isshow = true;
-                                blog.postuser = user.name;
-                                blog.title = post.title;
-                                blog.mails = user.id + "|";
-                                blog.come = "本站原创";
-                                blog.comeurl = Config.Get(provider).url;
-                                blog.hits = 0;
-
-                                Blog.Insert(provider, blog);
-
-                                Cache.ObjectCache.RegexRemove(".*blog.*");
-                                Cache.CalendarCache.Delete(blog.posttime.Year, blog.posttime.Month);
-                                return Blog.Get(provider, 1, 1, Entity.BlogState.Show)[0].id.ToString();
+                                    throw new Exception("未找到该分类");
                             }
+                            else
+                            {
+                                var cate = Category.Get(provider).FirstOrDefault(c => !c.isurl);
+                                if (cate != null)
+                                    blog.categoryid = cate.id;
+                                else
+                                    throw new Exception("请先添加分类.");
+                            }
+                            blog.posttime = DateTime.Now;
+                            blog.intro = post.description;
+                            blog.content = post.description;
+                            blog.isshow = publish;
+                            blog.postuser = user.name;
+                            blog.title = post.title;
+                            blog.mails = user.id + "|";
+                            blog.come = "本站原创";
+                            blog.comeurl = Config.Get(provider).url;
+                            blog.hits = 0;
+
+                            Blog.Insert(provider, blog);
+
+                            Cache.ObjectCache.RegexRemove(".*blog.*");
+                            Cache.CalendarCache.Delete(blog.posttime.Year, blog.posttime.Month);
+                            // 新日志的id最大, 即id上限之前的那一篇 (草稿不在显示的列表里)
+                            return Blog.GetAbout(provider, int.MaxValue).First.id.ToString();
                         }
                     }
                 }

@@ -224,8 +224,8 @@ namespace BeldeRia.Service.WebService.MetaBlog
                     Authority author = new Authority();
                     author.Fill(user.usertype.competence);
 
-                    //只发布，不存入草稿
-                    if (author.Post && publish)
+                    //publish为false时存为草稿
+                    if (author.Post)
                     {
                         int blogId = ConvertBlogID(postid);
 
@@ -251,7 +251,7 @@ namespace BeldeRia.Service.WebService.MetaBlog
                         blog.posttime = DateTime.Now;
                         blog.intro = post.description;
                         blog.content = post.description;
-                        blog.isshow = true;
+                        blog.isshow = publish;
                         blog.postuser = user.name;
                         blog.title = post.title;
 
@@ -269,7 +269,8 @@ namespace BeldeRia.Service.WebService.MetaBlog
                         BeldeRia.Service.Cache.ObjectCache.RegexRemove(".*blog.*");
                         BeldeRia.Service.Cache.CalendarCache.Delete(blog.posttime.Year, blog.posttime.Month);
 
-                        return Blog.Get(provider, 1, 1, BlogState.Normal)[0].id.ToString();
+                        // 新日志的id最大, 即id上限之前的那一篇 (草稿不在显示的列表里)
+                        return Blog.GetAbout(provider, int.MaxValue).First.id.ToString();
                     }
                 }
                 return "0";

@@ -208,42 +208,41 @@ namespace BeldeRia.Service.WebService.MetaBlog {
                         var authority = new User.Authority();
                         authority.Fill(user.usertype.competence);
                         if (authority.Post) {
-                            if (publish) {
-                                int id = ConvertBlogID(postid);
+                            int id = ConvertBlogID(postid);
 
-                                var blog = new lb_blog();
-                                if (post.categories != null && post.categories.Length > 0) {
-                                    var categories = Category.Get(provider);
-                                    lb_category category = categories.FirstOrDefault(c => c.name == post.categories[0]);
-                                    if (category != null) {
-                                        blog.categoryid = category.id;
-                                    } else {
-                                        throw new Exception("未找到该分类");
-                                    }
+                            var blog = new lb_blog();
+                            if (post.categories != null && post.categories.Length > 0) {
+                                var categories = Category.Get(provider);
+                                lb_category category = categories.FirstOrDefault(c => c.name == post.categories[0]);
+                                if (category != null) {
+                                    blog.categoryid = category.id;
                                 } else {
-                                    var category = Category.Get(provider).FirstOrDefault(c => c.isurl == false);
-                                    if (category != null) {
-                                        blog.categoryid = category.id;
-                                    } else {
-                                        throw new Exception("请先添加分类.");
-                                    }
+                                    throw new Exception("未找到该分类");
                                 }
-
-                                blog.posttime = DateTime.Now;
-                                blog.intro = post.description;
-                                blog.content = post.description;
-                                blog.isshow = true;
-                                blog.postuser = user.name;
-                                blog.title = post.title;
-                                blog.mails = user.id + "|";
-                                blog.come = "本站原创";
-                                blog.comeurl = Config.Get(provider).url;
-                                blog.hits = 0;
-                                Blog.Insert(provider, blog);
-                                ObjectCache.RegexRemove(".*blog.*");
-                                CalendarCache.Delete(blog.posttime.Year, blog.posttime.Month);
-                                return Blog.Get(provider, 1, 1, BlogState.Show)[0].id.ToString();
+                            } else {
+                                var category = Category.Get(provider).FirstOrDefault(c => c.isurl == false);
+                                if (category != null) {
+                                    blog.categoryid = category.id;
+                                } else {
+                                    throw new Exception("请先添加分类.");
+                                }
                             }
+
+                            blog.posttime = DateTime.Now;
+                            blog.intro = post.description;
+                            blog.content = post.description;
+                            blog.isshow = publish;
+                            blog.postuser = user.name;
+                            blog.title = post.title;
+                            blog.mails = user.id + "|";
+                            blog.come = "本站原创";
+                            blog.comeurl = Config.Get(provider).url;
+                            blog.hits = 0;
+                            Blog.Insert(provider, blog);
+                            ObjectCache.RegexRemove(".*blog.*");
+                            CalendarCache.Delete(blog.posttime.Year, blog.posttime.Month);
+                            // 新日志的id最大, 即id上限之前的那一篇 (草稿不在显示的列表里)
+                            return Blog.GetAbout(provider, int.MaxValue).First.id.ToString();
                         }
                     }
                 return "0";

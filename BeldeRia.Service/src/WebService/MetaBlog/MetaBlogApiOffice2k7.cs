@@ -205,7 +205,7 @@ namespace BeldeRia.Service.WebService.MetaBlog
 					Authority auth = new Authority();
 					auth.Fill(user.usertype.competence);
 
-					if (auth.Post && publish)
+					if (auth.Post)
 					{
 						int blogId = ConvertBlogID(postid);
 						lb_blog blog = new lb_blog();
@@ -224,7 +224,7 @@ namespace BeldeRia.Service.WebService.MetaBlog
 						blog.posttime = DateTime.Now;
 						blog.intro = RemovePath(provider, post.description);
 						blog.content = RemovePath(provider, post.description);
-						blog.isshow = true;
+						blog.isshow = publish;
 						blog.postuser = user.name;
 						blog.title = post.title;
 						blog.mails = user.id + "|";
@@ -234,7 +234,8 @@ namespace BeldeRia.Service.WebService.MetaBlog
 						Blog.Insert(provider, blog);
 						ObjectCache.RegexRemove(".*blog.*");
 						CalendarCache.Delete(blog.posttime.Year, blog.posttime.Month);
-						return Blog.Get(provider, 1, 1, BlogState.Show)[0].id.ToString();
+						// 新日志的id最大, 即id上限之前的那一篇 (草稿不在显示的列表里)
+						return Blog.GetAbout(provider, int.MaxValue).First.id.ToString();
 					}
 				}
 				return "0";
