@@ -1,9 +1,12 @@
 using System;
+using System.Data;
+using System.Data.SqlClient;
 using System.Linq;
 using BeldeRia.Core.Data;
 using BeldeRia.Core.Entities;
 using BeldeRia.Core.Service;
 using BeldeRia.Core.Utils;
+using BeldeRia.Data.SqlServer;
 using Xunit;
 
 namespace BeldeRia.Tests
@@ -61,6 +64,14 @@ namespace BeldeRia.Tests
         public void DeletedUserTakesItsProfileAndLinksFilterByState()
         {
             Assert.Equal("True|1|1", SiteHost.Create().Run(DeleteUserAndFilterLinks));
+        }
+
+        [Fact]
+        public void SqlServerProviderTypesSmallIntegersAndReadsNullables()
+        {
+            SqlHelper helper = SqlHelper.Instance;
+            Assert.Equal(SqlDbType.SmallInt, ((SqlParameter)helper.CreateParameter("@view", DataType.Int16, 300)).SqlDbType);
+            Assert.Equal(5, helper.ConvertValue<int?>(typeof(int?), 5L));
         }
     }
 }

@@ -430,12 +430,12 @@ namespace BeldeRia.Data.SqlServer
                 case DataType.Image: { newType = SqlDbType.Image; break; }
                 case DataType.Int4: { newType = SqlDbType.TinyInt; break; }
                 case DataType.Int32: { newType = SqlDbType.Int; break; }
-                case DataType.Int16: { newType = SqlDbType.TinyInt; break; }
+                case DataType.Int16: { newType = SqlDbType.SmallInt; break; }
                 case DataType.Int64: { newType = SqlDbType.BigInt; break; }
                 case DataType.Int8: { newType = SqlDbType.TinyInt; break; }
                 case DataType.Text: { newType = SqlDbType.NText; break; }
-                case DataType.UnsignedInt32: { newType = SqlDbType.TinyInt; break; }
-                case DataType.UnsignedInt16: { newType = SqlDbType.TinyInt; break; }
+                case DataType.UnsignedInt32: { newType = SqlDbType.BigInt; break; }
+                case DataType.UnsignedInt16: { newType = SqlDbType.Int; break; }
                 case DataType.VarChar: { newType = SqlDbType.NVarChar; break; }
             }
             return newType;
@@ -446,7 +446,7 @@ namespace BeldeRia.Data.SqlServer
             // Database nulls become a null reference; anything else is converted with
             // Convert.ChangeType to the target property type.
             if (value == DBNull.Value) return null;
-            return Convert.ChangeType(value, type);
+            return Convert.ChangeType(value, Nullable.GetUnderlyingType(type) ?? type);
         }
 
         public VType ConvertValue<VType>(Type type, object value)
