@@ -87,7 +87,7 @@ namespace BeldeRia.Service
                     foreach (var blog in blogs)
                     {
                         tracknum += ProviderManager.Factory.Track.CountFromBlogID(provider, blog.id);
-                        commentnum += ProviderManager.Factory.Comment.Count(provider, blog.id, CommentState.Show);
+                        commentnum += ProviderManager.Factory.Comment.Count(provider, blog.id, CommentState.None);
                         ProviderManager.Factory.Blog.Delete(provider, blog.id);
                         ProviderManager.Factory.Comment.DeleteFromBlogID(provider, blog.id);
                         ProviderManager.Factory.Track.DeleteFromBlogID(provider, blog.id);
@@ -122,6 +122,7 @@ namespace BeldeRia.Service
                     state.blognum -= blogs.Count;
                     state.commentnum -= commentnum;
                     state.tracknum -= tracknum;
+                    State.Update(provider, state);
                 }
                 ProviderManager.Factory.Category.Delete(provider, id);
                 provider.Commit();

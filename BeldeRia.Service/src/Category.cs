@@ -87,7 +87,7 @@ namespace BeldeRia.Service
                     foreach (var blog in list)
                     {
                         trackcount += ProviderManager.Factory.Track.CountFromBlogID(provider, blog.id);
-                        commentcount += ProviderManager.Factory.Comment.Count(provider, blog.id, CommentState.Recycle);
+                        commentcount += ProviderManager.Factory.Comment.Count(provider, blog.id, CommentState.None);
 
                         ProviderManager.Factory.Blog.Delete(provider, blog.id);
                         ProviderManager.Factory.Comment.DeleteFromBlogID(provider, blog.id);
@@ -128,6 +128,7 @@ namespace BeldeRia.Service
                     state.blognum -= list.Count;
                     state.commentnum -= commentcount;
                     state.tracknum -= trackcount;
+                    State.Update(provider, state);
                 }
                 
 
