@@ -75,7 +75,7 @@ namespace BeldeRia.Core.Data.Sqlite
             // the Clear, parameters from an earlier call on the same provider would stay bound.
             provider.Command.CommandText = sqlString;
             provider.Command.Parameters.Clear();
-            if (sqlParas != null) provider.Command.Parameters.AddRange(sqlParas);
+            provider.Command.Parameters.AddRange(sqlParas);
 
             // AddQuery is invoked once per statement, after the command is configured and before
             // it runs.
@@ -108,7 +108,7 @@ namespace BeldeRia.Core.Data.Sqlite
             // row, as ADO.NET defines it.
             provider.Command.CommandText = sqlString;
             provider.Command.Parameters.Clear();
-            if (sqlParas != null) provider.Command.Parameters.AddRange(sqlParas);
+            provider.Command.Parameters.AddRange(sqlParas);
 
             provider.AddQuery();
 
@@ -137,7 +137,7 @@ namespace BeldeRia.Core.Data.Sqlite
         {
             provider.Command.CommandText = sqlString;
             provider.Command.Parameters.Clear();
-            if (sqlParas != null) provider.Command.Parameters.AddRange(sqlParas);
+            provider.Command.Parameters.AddRange(sqlParas);
 
             provider.AddQuery();
 
@@ -171,7 +171,7 @@ namespace BeldeRia.Core.Data.Sqlite
             // be used.
             provider.Command.CommandText = sqlString;
             provider.Command.Parameters.Clear();
-            if (sqlParas != null) provider.Command.Parameters.AddRange(sqlParas);
+            provider.Command.Parameters.AddRange(sqlParas);
 
             DataSet ds = new DataSet();
             provider.DataAdapter.Fill(ds);
